@@ -1,0 +1,160 @@
+using System;
+using System.Drawing;
+
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Special;
+using Rhino.Geometry;
+using Rhino.Collections;
+using Rhino.Display;
+using Yellow.Properties;
+using Rhino;
+
+namespace Yellow.Mesh_Deformers
+{
+    /// <summary>
+    /// This class will be instantiated on demand by the Script component.
+    /// </summary>
+    public class GhcSqueeze : GH_Component
+    {
+        /// <summary>
+        /// Each implementation of GH_Component must provide a public 
+        /// constructor without any arguments.
+        /// Category represents the Tab in which the component will appear, 
+        /// Subcategory the panel. If you use non-existing tab or panel names, 
+        /// new tabs/panels will automatically be created.
+        /// </summary>
+        public GhcSqueeze()
+            : base("Squeeze", "Squeeze", "Applies squeeze or bulge effect along axis.", "Yellow", "Deform")
+        {
+        }
+
+        /// <summary>
+        /// Registers all the input parameters for this component.
+        /// </summary>
+        protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
+        {
+            pManager.AddMeshParameter("Mesh", "M", "Input Mesh", GH_ParamAccess.item);
+            pManager.AddNumberParameter("X", "X", "Deformation in X coordiante", GH_ParamAccess.item, 0.0);
+            pManager.AddNumberParameter("Y", "Y", "Deformation in Y coordiante", GH_ParamAccess.item, 0.0);
+            pManager.AddNumberParameter("Z", "Z", "Deformation in Z coordiante", GH_ParamAccess.item, 0.0);
+        }
+
+        /// <summary>
+        /// Registers all the output parameters for this component.
+        /// </summary>
+        protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
+        {
+            pManager.AddMeshParameter("Mesh", "M", "Output Mesh", GH_ParamAccess.item);
+        }
+
+        /// <summary>
+        /// This is the method that actually does the work.
+        /// </summary>
+        /// <param name="DA">The DA object is used to retrieve from inputs and store in outputs.</param>
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            Mesh mesh = null;
+            DA.GetData(0, ref mesh);
+
+            double z = 0.0;
+            DA.GetData(3, ref z);
+
+            double x = 0.0;
+            DA.GetData(1, ref x);
+
+            double y = 0.0;
+            DA.GetData(2, ref y);
+
+            // Each input is divided by -10000 because the shift multiplies it by two plane
+            // distances and a coordinate offset. For example, an input of 50 becomes -0.005.
+            x = x / -10000;
+            y = y / -10000;
+            z = z / -10000;
+
+            Point3d center = mesh.Centroid();
+
+            var pointGetter = new PointGetter(mesh, center);
+
+            // calculate bound by axis
+            var minPointZ = pointGetter.BottomZ();
+            var maxPointZ = pointGetter.TopZ();
+
+            var minPointX = pointGetter.BottomX();
+            var maxPointX = pointGetter.TopX();
+
+            var minPointY = pointGetter.BottomY();
+            var maxPointY = pointGetter.TopY();
+
+            // Each direction vector is a difference of two points, so it depends on the bound
+            // point's own coordinates as well as the unit offset. The three points define the
+            // bounding plane used below.
+            var basePlaneZMinXDir = minPointZ - new Point3d(1, 0, minPointZ.Z);
+            var basePlaneZMinYDir = minPointZ - new Point3d(0, 1, minPointZ.Z);
+
+            var basePlaneXMinYDir = minPointX - new Point3d(minPointX.X, 1, 0);
+            var basePlaneXMinZDir = minPointX - new Point3d(minPointX.X, 0, 1);
+
+            var basePlaneYMinXDir = minPointY - new Point3d(1, minPointY.Y, 0);
+            var basePlaneYMinZDir = minPointY - new Point3d(0, minPointY.Y, 1);
+
+            var basePlaneZMaxXDir = maxPointZ - new Point3d(1, 0, maxPointZ.Z);
+            var basePlaneZMaxYDir = maxPointZ - new Point3d(0, 1, maxPointZ.Z);
+
+            var basePlaneXMaxYDir = maxPointX - new Point3d(maxPointX.X, 1, 0);
+            var basePlaneXMaxZDir = maxPointX - new Point3d(maxPointX.X, 0, 1);
+
+            var basePlaneYMaxXDir = maxPointY - new Point3d(1, maxPointY.Y, 0);
+            var basePlaneYMaxZDir = maxPointY - new Point3d(0, maxPointY.Y, 1);
+
+            Mesh nMesh = new Mesh();
+            // Vertices are added in the same order as the source mesh, so the face indices copied
+            // below still point at the matching vertices.
+            foreach (Point3f vertex in mesh.Vertices)
+            {
+                Point3d nVertex = vertex;
+
+                // below calculates distance of each point to planes, and then times the distance with deform ratio * original relative coordinate and * unit vector
+                // in each direction
+                nVertex.Transform(Transform.Translation(new Plane(minPointZ, basePlaneZMinXDir, basePlaneZMinYDir).DistanceTo(nVertex) * new Plane(maxPointZ, basePlaneZMaxXDir, basePlaneZMaxYDir).DistanceTo(nVertex) * (nVertex.X - center.X) * x * Vector3d.XAxis));
+                // This step reads nVertex after the X shift has moved it, so reordering the three
+                // lines changes the result.
+                nVertex.Transform(Transform.Translation(new Plane(minPointX, basePlaneXMinYDir, basePlaneXMinZDir).DistanceTo(nVertex) * new Plane(maxPointX, basePlaneXMaxYDir, basePlaneXMaxZDir).DistanceTo(nVertex) * (nVertex.Y - center.Y) * y * Vector3d.YAxis));
+                nVertex.Transform(Transform.Translation(new Plane(minPointY, basePlaneYMinXDir, basePlaneYMinZDir).DistanceTo(nVertex) * new Plane(maxPointY, basePlaneYMaxXDir, basePlaneYMaxZDir).DistanceTo(nVertex) * (nVertex.Z - center.Z) * z * Vector3d.ZAxis));
+
+                nMesh.Vertices.Add(nVertex);
+            }
+
+            foreach (MeshFace meshFace in mesh.Faces)
+            {
+                nMesh.Faces.AddFace(meshFace);
+            }
+
+            // Normals are recomputed because every vertex may have moved. Compact runs only after
+            // all faces have been added.
+            nMesh.FaceNormals.ComputeFaceNormals();
+            nMesh.Normals.ComputeNormals();
+            nMesh.Compact();
+
+            DA.SetData(0, nMesh);
+        }
+
+        /// <summary>
+        /// Provides an Icon for the component.
+        /// </summary>
+        protected override System.Drawing.Bitmap Icon
+        {
+            get
+            {
+                return Yellow.Properties.Resources.Squeeze1;
+            }
+        }
+
+        /// <summary>
+        /// Gets the unique ID for this component. Do not change this ID after release.
+        /// </summary>
+        public override Guid ComponentGuid
+        {
+            get { return new Guid("BF42BEA2-8A83-486F-BD55-E989E39996FA"); }
+        }
+    }
+}
