@@ -2,7 +2,6 @@ using System;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
 using Yellow.Properties;
-using Yellow.Components;
 
 namespace Yellow.Deform
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
 using Yellow.Properties;
-using Yellow.Components;
 
 namespace Yellow.Mesh_Deformers
 {

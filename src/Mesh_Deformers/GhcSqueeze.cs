@@ -2,10 +2,7 @@ using System;
 using System.Drawing;
 
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Special;
 using Rhino.Geometry;
-using Rhino.Collections;
-using Rhino.Display;
 using Yellow.Properties;
 using Rhino;
 

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Rhino.Geometry;
-using Rhino.Geometry.Intersect;
 using Yellow.Utilities;
 
 namespace Yellow.Utilities
