@@ -95,8 +95,9 @@ namespace Yellow.Utilities
             List<int> neighbours = myGetNeighbour(index, P);
             neighbourCollector.Add(neighbours);
 
-            // A ring of 0 or less adds no points, so only the center is output.
-            if (ring > 0)
+            // A ring of 0 or less adds no points, so only the center is output. Ring 1 is output
+            // here alone; a larger ring outputs it through reallyDistincts, which holds it too.
+            if (ring == 1)
             {
                 for (int j = 0; j < neighbours.Count; j++)
                 {
