@@ -8,16 +8,26 @@ namespace Rhino.Geometry
     /// <summary>Base of every geometry object.</summary>
     public abstract class GeometryBase
     {
+        public abstract BoundingBox GetBoundingBox(bool accurate);
     }
 
-    /// <summary>A parametric curve: its shape is evaluated at a normalized position s in 0..1,
-    /// which Domain maps linearly to the parameter t (s = (t - T0) / (T1 - T0)).</summary>
+    /// <summary>A parametric curve. Its shape is evaluated at a normalized position s in 0..1, which
+    /// Domain maps linearly to the parameter t. Line, polyline and point-held NURBS curves are the
+    /// degree-1 curve through Pts, each segment taking an equal share of s; see NurbsCurve for circles.</summary>
     public abstract partial class Curve : GeometryBase
     {
+        internal List<Point3d> Pts = new List<Point3d>();
+
         public Interval Domain { get; set; }
 
         /// <summary>The point at the normalized position s (0 = start, 1 = end).</summary>
-        internal abstract Point3d Eval(double s);
+        internal virtual Point3d Eval(double s)
+        {
+            int n = Pts.Count - 1;
+            double x = Math.Max(0, Math.Min(n, s * n));
+            int i = Math.Max(0, Math.Min(n - 1, (int)x));
+            return n < 1 ? Pts[0] : Pts[i] + (x - i) * (Pts[i + 1] - Pts[i]);
+        }
 
         public Point3d PointAt(double t) => Eval(Domain.NormalizedParameterAt(t));
 
@@ -25,54 +35,34 @@ namespace Rhino.Geometry
 
         public Point3d PointAtEnd => Eval(1);
 
-        public virtual NurbsCurve ToNurbsCurve() => null;
+        public virtual NurbsCurve ToNurbsCurve() => new NurbsCurve(Pts, Domain);
 
-        /// <summary>The point at normalized position s along the polyline, each segment taking an equal share.</summary>
-        internal static Point3d PolylineAt(IList<Point3d> p, double s)
-        {
-            int n = p.Count - 1;
-            if (n < 1)
-                return p[0];
-            double x = Math.Max(0, Math.Min(n, s * n));
-            int i = Math.Min(n - 1, (int)x);
-            return p[i] + (x - i) * (p[i + 1] - p[i]);
-        }
+        public override BoundingBox GetBoundingBox(bool accurate) => BoundingBox.FromPoints(Pts);
     }
 
     /// <summary>A straight curve, domain 0 to its length.</summary>
     public class LineCurve : Curve
     {
-        internal Line Line;
-
         public LineCurve(Point3d from, Point3d to)
         {
-            Line = new Line(from, to);
-            Domain = new Interval(0, Line.Length);
+            Pts.Add(from);
+            Pts.Add(to);
+            Domain = new Interval(0, from.DistanceTo(to));
         }
-
-        internal override Point3d Eval(double s) => Curve.PolylineAt(new[] { Line.From, Line.To }, s);
-
-        public override NurbsCurve ToNurbsCurve() => new NurbsCurve(new[] { Line.From, Line.To }, Domain);
     }
 
     /// <summary>A polyline curve, domain 0 to its segment count.</summary>
     public partial class PolylineCurve : Curve
     {
-        internal Point3d[] Points;
-
         public PolylineCurve(IEnumerable<Point3d> points)
         {
-            Points = points.ToArray();
-            Domain = new Interval(0, Points.Length - 1);
+            Pts.AddRange(points);
+            Domain = new Interval(0, Pts.Count - 1);
         }
 
-        public int PointCount => Points.Length;
+        public int PointCount => Pts.Count;
 
-        internal override Point3d Eval(double s) => PolylineAt(Points, s);
-
-        public Polyline ToPolyline() => new Polyline(Points);
-
-        public override NurbsCurve ToNurbsCurve() => new NurbsCurve(Points, Domain);
+        public Polyline ToPolyline() => new Polyline(Pts);
     }
 
     /// <summary>A parametric surface.</summary>
@@ -94,5 +84,11 @@ namespace Rhino.Geometry
         }
 
         public override Point3d PointAt(double u, double v) => Profile.PointAt(u) + v * Path;
+
+        public override BoundingBox GetBoundingBox(bool accurate)
+        {
+            var c = Profile.GetBoundingBox(true).GetCorners() ?? new Point3d[0];
+            return BoundingBox.FromPoints(c.Concat(c.Select(p => p + Path)));
+        }
     }
 }

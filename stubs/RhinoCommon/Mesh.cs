@@ -21,14 +21,7 @@ namespace Rhino.Geometry
         public MeshVertexNormalList Normals { get; }
         public MeshFaceNormalList FaceNormals { get; }
 
-        public BoundingBox GetBoundingBox(bool accurate)
-        {
-            var b = new BoundingBox(new Point3d(1, 0, 0), new Point3d(-1, 0, 0));
-            foreach (Point3d p in Vertices)
-                b = b.IsValid ? new BoundingBox(new Point3d(System.Math.Min(b.Min.X, p.X), System.Math.Min(b.Min.Y, p.Y), System.Math.Min(b.Min.Z, p.Z)),
-                    new Point3d(System.Math.Max(b.Max.X, p.X), System.Math.Max(b.Max.Y, p.Y), System.Math.Max(b.Max.Z, p.Z))) : new BoundingBox(p, p);
-            return b;
-        }
+        public override BoundingBox GetBoundingBox(bool accurate) => BoundingBox.FromPoints(Vertices.ToPoint3dArray());
 
         /// <summary>Moves every vertex; normals present are recomputed.</summary>
         public bool Transform(Transform xform)

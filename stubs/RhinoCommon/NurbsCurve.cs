@@ -1,16 +1,16 @@
 // Stand-in for Rhino's SDK (RhinoCommon), Rhino.Geometry: NURBS curves, a plain working replacement.
 //
 // Representation (for part 2's ClosestPoint and friends): a NurbsCurve is EITHER
-//  - a circle, kept exactly: Circle != null; normalized position s in 0..1 is the angle 2*pi*s
-//    from Circle.Plane.XAxis towards YAxis (see Circle.PointAt(angle)); domain 0..2*pi; or
-//  - a degree-1 curve through Points (Circle == null): s runs along the polyline with each
-//    segment taking an equal share (Curve.PolylineAt); lines made by CreateFromLine have
-//    two points and domain 0..1.
-// As for every Curve, the parameter t maps to s linearly through Domain
-// (Domain.NormalizedParameterAt(t), Domain.ParameterAt(s)).
+//  - a circle, kept exactly (from Circle.ToNurbsCurve): Circle != null, Pts empty; the
+//    normalized position s in 0..1 is the angle 2*pi*s from Circle.Plane.XAxis towards its
+//    YAxis (Circle.PointAt(angle)); domain 0..2*pi; or
+//  - like every other Curve (Circle == null), the degree-1 curve through Pts, each segment
+//    taking an equal share of s (Curve.Eval); NurbsCurve.CreateFromLine gives two points and
+//    domain 0..1.
+// For every Curve the parameter t and s map linearly through Domain:
+// s = Domain.NormalizedParameterAt(t), t = Domain.ParameterAt(s).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Rhino.Geometry
 {
@@ -18,11 +18,10 @@ namespace Rhino.Geometry
     public partial class NurbsCurve : Curve
     {
         internal Circle? Circle;
-        internal Point3d[] Points;
 
         internal NurbsCurve(IEnumerable<Point3d> points, Interval domain)
         {
-            Points = points.ToArray();
+            Pts.AddRange(points);
             Domain = domain;
         }
 
@@ -32,7 +31,10 @@ namespace Rhino.Geometry
             Domain = new Interval(0, 2 * Math.PI);
         }
 
-        internal override Point3d Eval(double s) => Circle is Circle c ? c.PointAt(2 * Math.PI * s) : PolylineAt(Points, s);
+        /// <summary>The points the curve runs through (none for a circle).</summary>
+        public List<Point3d> Points => Pts;
+
+        internal override Point3d Eval(double s) => Circle is Circle c ? c.PointAt(2 * Math.PI * s) : base.Eval(s);
 
         /// <summary>The line as a curve with domain 0..1; null when the line has no length.</summary>
         public static NurbsCurve CreateFromLine(Line line) => line.Length > 0 ? new NurbsCurve(new[] { line.From, line.To }, new Interval(0, 1)) : null;
@@ -42,6 +44,15 @@ namespace Rhino.Geometry
         {
         }
 
-        public override NurbsCurve ToNurbsCurve() => Circle is Circle c ? new NurbsCurve(c) { Domain = Domain } : new NurbsCurve(Points, Domain);
+        public override NurbsCurve ToNurbsCurve() => new NurbsCurve(Pts, Domain) { Circle = Circle };
+
+        public override BoundingBox GetBoundingBox(bool accurate)
+        {
+            if (!(Circle is Circle c))
+                return base.GetBoundingBox(accurate);
+            Vector3d x = c.Plane.XAxis, y = c.Plane.YAxis;
+            var e = c.Radius * new Vector3d(Math.Sqrt(x.X * x.X + y.X * y.X), Math.Sqrt(x.Y * x.Y + y.Y * y.Y), Math.Sqrt(x.Z * x.Z + y.Z * y.Z));
+            return new BoundingBox(c.Plane.Origin - e, c.Plane.Origin + e);
+        }
     }
 }

@@ -47,6 +47,19 @@ namespace Rhino.Geometry
             Min = min; Max = max;
         }
 
+        /// <summary>The smallest box holding the points; empty (invalid) for none.</summary>
+        internal static BoundingBox FromPoints(IEnumerable<Point3d> points)
+        {
+            double m = double.MaxValue;
+            Point3d a = new Point3d(m, m, m), b = -1 * a;
+            foreach (var p in points)
+            {
+                a = new Point3d(Math.Min(a.X, p.X), Math.Min(a.Y, p.Y), Math.Min(a.Z, p.Z));
+                b = new Point3d(Math.Max(b.X, p.X), Math.Max(b.Y, p.Y), Math.Max(b.Z, p.Z));
+            }
+            return new BoundingBox(a, b);
+        }
+
         public bool IsValid => Min.X <= Max.X && Min.Y <= Max.Y && Min.Z <= Max.Z;
 
         /// <summary>Grows the box by d on every side; a negative d shrinks it.</summary>
