@@ -77,11 +77,11 @@ namespace Rhino.Geometry
         {
             get
             {
-                var id = new Dictionary<Point3f, int>();
+                var id = new Dictionary<(float, float, float), int>();
                 var edges = new Dictionary<(int, int), int>();
                 foreach (var f in Faces)
                 {
-                    var c = f.Corners.Select(v => id.TryGetValue(Vertices[v], out int k) ? k : id[Vertices[v]] = id.Count).ToArray();
+                    var c = f.Corners.Select(v => (Vertices[v].X, Vertices[v].Y, Vertices[v].Z)).Select(p => id.TryGetValue(p, out int k) ? k : id[p] = id.Count).ToArray();
                     for (int i = 0; i < c.Length; i++)
                     {
                         int a = c[i], b = c[(i + 1) % c.Length];

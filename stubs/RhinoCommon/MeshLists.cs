@@ -40,8 +40,6 @@ namespace Rhino.Geometry.Collections
                 Add(p);
         }
 
-        public void Clear() => List.Clear();
-
         /// <summary>Removes the vertices no face uses, keeping the order of the rest; returns how many went.</summary>
         public int CullUnused()
         {
@@ -61,8 +59,7 @@ namespace Rhino.Geometry.Collections
                 }
             int removed = Count - n;
             List.RemoveRange(n, removed);
-            if (normals)
-                mesh.Normals.List.RemoveRange(n, removed);
+            mesh.Normals.List.RemoveRange(normals ? n : 0, normals ? removed : mesh.Normals.Count);
             for (int i = 0; i < mesh.Faces.Count; i++)
             {
                 var f = mesh.Faces[i];
@@ -136,11 +133,11 @@ namespace Rhino.Geometry.Collections
             return sum / c.Length;
         }
 
-        /// <summary>The face's area-weighted normal: the cross product of its diagonals (of two edges for a triangle).</summary>
+        /// <summary>The face's area-weighted normal: AB x AC for a triangle, AC x BD for a quad.</summary>
         internal Vector3d Normal(MeshFace f)
         {
-            var v = mesh.Vertices;
-            return Vector3d.CrossProduct(v[f.C] - (Point3d)v[f.A], f.IsTriangle ? v[f.B] - (Point3d)v[f.A] : v[f.D] - (Point3d)v[f.B]) * (f.IsTriangle ? -1 : 1);
+            Point3d a = mesh.Vertices[f.A], b = mesh.Vertices[f.B], c = mesh.Vertices[f.C], d = mesh.Vertices[f.D];
+            return f.IsTriangle ? Vector3d.CrossProduct(b - a, c - a) : Vector3d.CrossProduct(c - a, d - b);
         }
 
         public IEnumerator<MeshFace> GetEnumerator() => List.GetEnumerator();

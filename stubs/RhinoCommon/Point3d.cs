@@ -56,8 +56,6 @@ namespace Rhino.Geometry
         }
 
         public double DistanceTo(Point3f p) => ((Point3d)this).DistanceTo(p);
-
-        public override string ToString() => $"{X},{Y},{Z}";
     }
 
     /// <summary>A 2D point with value equality.</summary>
@@ -70,6 +68,9 @@ namespace Rhino.Geometry
         {
             X = x; Y = y;
         }
+
+        public override bool Equals(object o) => o is Point2d p && p.X == X && p.Y == Y;
+        public override int GetHashCode() => (X, Y).GetHashCode();
     }
 
     /// <summary>A vector in double precision.</summary>
@@ -108,7 +109,6 @@ namespace Rhino.Geometry
 
         public static Vector3d operator +(Vector3d a, Vector3d b) => new Vector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static Vector3d operator -(Vector3d a, Vector3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-        public static Vector3d operator -(Vector3d a) => new Vector3d(-a.X, -a.Y, -a.Z);
         public static double operator *(Vector3d a, Vector3d b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
         public static Vector3d operator *(Vector3d a, double s) => new Vector3d(a.X * s, a.Y * s, a.Z * s);
         public static Vector3d operator *(double s, Vector3d a) => a * s;

@@ -19,9 +19,6 @@ namespace Rhino.Geometry
             m[1, 0] * p.X + m[1, 1] * p.Y + m[1, 2] * p.Z + t.Y,
             m[2, 0] * p.X + m[2, 1] * p.Y + m[2, 2] * p.Z + t.Z);
 
-        /// <summary>The linear part applied to a vector.</summary>
-        internal Vector3d Apply(Vector3d v) => Apply(new Point3d(v.X, v.Y, v.Z)) - Apply(Point3d.Origin);
-
         public static Transform Translation(Vector3d v) => new Transform(new double[,] { { 1, 0, 0 }, { 0, 1, 0 }, { 0, 0, 1 } }, v);
 
         public static Transform Translation(double dx, double dy, double dz) => Translation(new Vector3d(dx, dy, dz));
@@ -84,8 +81,6 @@ namespace Rhino.Geometry
         }
 
         public Plane(Point3d origin, Point3d xPoint, Point3d yPoint) : this(origin, xPoint - origin, yPoint - origin) { }
-
-        public Vector3d Normal => ZAxis;
 
         /// <summary>Signed distance along the normal.</summary>
         public double DistanceTo(Point3d p) => (p - Origin) * ZAxis;
