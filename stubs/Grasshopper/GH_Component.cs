@@ -146,7 +146,7 @@ namespace Grasshopper.Kernel
             }
             catch (Exception ex)
             {
-                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Solution exception:" + ex.Message);
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Solution exception: " + ex.Message);
                 return false;
             }
         }
