@@ -1,6 +1,7 @@
 // Stand-in for the Plankton library's RhinoSupport: conversions between Rhino meshes and
 // PlanktonMesh, a small working replacement, not the real library.
 using System.Collections.Generic;
+using System.Linq;
 using Rhino.Geometry;
 
 namespace Yellow
@@ -25,9 +26,7 @@ namespace Yellow
                 if (!first.TryGetValue((p.X, p.Y, p.Z), out map[i]))
                     first[(p.X, p.Y, p.Z)] = map[i] = i;
             }
-            List<MeshFace> faces = new List<MeshFace>();
-            foreach (MeshFace f in mesh.Faces)
-                faces.Add(f);
+            List<MeshFace> faces = mesh.Faces.ToList();
             mesh.Faces.Clear();
             foreach (MeshFace f in faces)
                 mesh.Faces.AddFace(map[f.A], map[f.B], map[f.C], map[f.D]);
