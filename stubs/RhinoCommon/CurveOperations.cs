@@ -39,23 +39,27 @@ namespace Rhino.Geometry
             var tris = mesh.Triangles();
             var runs = new List<Curve>();
             var run = new List<Point3d>();
-            var pts = curve.ToPolyline(0, 0, 0, tolerance).Pts;
-            for (int i = 0; i <= pts.Count; i++)
+            foreach (var p in curve.ToPolyline(0, 0, 0, tolerance).Pts)
             {
                 double best = double.MaxValue;
-                for (int k = 0; i < pts.Count && k < tris.Count; k++)
-                    if (Mesh.RayHit(pts[i], direction, tris[k][0], tris[k][1], tris[k][2], out double s) && s < best)
+                foreach (var t in tris)
+                    if (Mesh.RayHit(p, direction, t[0], t[1], t[2], out double s) && s < best)
                         best = s;
                 if (best < double.MaxValue)
-                    run.Add(pts[i] + best * direction);
+                    run.Add(p + best * direction);
                 else
-                {
-                    if (run.Count > 1)
-                        runs.Add(new PolylineCurve(run));
-                    run = new List<Point3d>();
-                }
+                    run = Flush(runs, run);
             }
+            Flush(runs, run);
             return runs.ToArray();
+        }
+
+        /// <summary>Adds the run as a polyline curve when it has two points or more; gives a new run.</summary>
+        static List<Point3d> Flush(List<Curve> runs, List<Point3d> run)
+        {
+            if (run.Count > 1)
+                runs.Add(new PolylineCurve(run));
+            return new List<Point3d>();
         }
 
         /// <summary>The parameter of the curve's point nearest to the test point.</summary>

@@ -80,7 +80,7 @@ namespace Rhino.Geometry
                 m.Band((n - 1) * s, 0, s, false);
             else if (capType != MeshPipeCapStyle.None)
             {
-                m.Cap(0, s, path[0], -tan[0], x[0], y[0], radius, capType, true);
+                m.Cap(0, s, path[0], tan[0] * -1, x[0], y[0], radius, capType, true);
                 m.Cap((n - 1) * s, s, path[n - 1], tan[n - 1], x[n - 1], y[n - 1], radius, capType, false);
             }
             if (faceted)
@@ -188,11 +188,12 @@ namespace Rhino.Geometry
                 foreach (int v in f.Corners)
                     nv[v] += Faces.Normal(f);
             var map = new int[nv.Length];
-            var kept = new Dictionary<Point3f, List<int>>();
+            var kept = new Dictionary<(float, float, float), List<int>>();
             for (int i = 0; i < map.Length; i++)
             {
-                if (!kept.TryGetValue(Vertices[i], out var l))
-                    kept[Vertices[i]] = l = new List<int>();
+                var p = (Vertices[i].X, Vertices[i].Y, Vertices[i].Z);
+                if (!kept.TryGetValue(p, out var l))
+                    kept[p] = l = new List<int>();
                 map[i] = i;
                 nv[i].Unitize();
                 foreach (int j in l)
@@ -349,8 +350,8 @@ namespace Rhino.Geometry
         /// <summary>For each vertex, the first vertex at the same position.</summary>
         internal int[] PositionIds()
         {
-            var first = new Dictionary<Point3f, int>();
-            return Vertices.Select((p, i) => first.TryGetValue(p, out int k) ? k : first[p] = i).ToArray();
+            var first = new Dictionary<(float, float, float), int>();
+            return Vertices.Select((p, i) => first.TryGetValue((p.X, p.Y, p.Z), out int k) ? k : first[(p.X, p.Y, p.Z)] = i).ToArray();
         }
 
         /// <summary>The faces on each edge, keyed by its end ids (smaller first).</summary>
