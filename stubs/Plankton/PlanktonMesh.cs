@@ -16,7 +16,7 @@ namespace Yellow
         internal List<PlanktonHalfedge> H = new List<PlanktonHalfedge>();
         internal List<PlanktonFace> F = new List<PlanktonFace>();
         // Halfedge index by (start, end) vertex pair.
-        internal Dictionary<long, int> E = new Dictionary<long, int>();
+        internal Dictionary<(int, int), int> E = new Dictionary<(int, int), int>();
 
         public PlanktonMesh()
         {
@@ -31,17 +31,12 @@ namespace Yellow
             V = other.V.Select(v => v.Copy()).ToList();
             H = other.H.Select(h => h.Copy()).ToList();
             F = other.F.Select(f => f.Copy()).ToList();
-            E = new Dictionary<long, int>(other.E);
+            E = new Dictionary<(int, int), int>(other.E);
         }
 
         public PlanktonVertexList Vertices { get; }
         public PlanktonHalfEdgeList Halfedges { get; }
         public PlanktonFaceList Faces { get; }
-
-        internal static long Key(int a, int b)
-        {
-            return ((long)a << 32) | (uint)b;
-        }
 
         /// <summary>
         /// Relinks the border round the vertex that face halfedge h leaves: walks the fan of faces
@@ -191,7 +186,7 @@ namespace Yellow
         public int FindHalfedge(int start, int end)
         {
             int h;
-            return M.E.TryGetValue(PlanktonMesh.Key(start, end), out h) ? h : -1;
+            return M.E.TryGetValue((start, end), out h) ? h : -1;
         }
 
         /// <summary>
@@ -218,12 +213,12 @@ namespace Yellow
             H[p].StartVertex = n;
             if (M.V[e].OutgoingHalfedge == p)
                 M.V[e].OutgoingHalfedge = b;
-            M.E.Remove(PlanktonMesh.Key(s, e));
-            M.E.Remove(PlanktonMesh.Key(e, s));
-            M.E[PlanktonMesh.Key(s, n)] = h;
-            M.E[PlanktonMesh.Key(n, s)] = p;
-            M.E[PlanktonMesh.Key(n, e)] = a;
-            M.E[PlanktonMesh.Key(e, n)] = b;
+            M.E.Remove((s, e));
+            M.E.Remove((e, s));
+            M.E[(s, n)] = h;
+            M.E[(n, s)] = p;
+            M.E[(n, e)] = a;
+            M.E[(e, n)] = b;
         }
     }
 
@@ -271,13 +266,13 @@ namespace Yellow
             for (int i = 0; i < n; i++)
             {
                 int s = vs[i], e = vs[(i + 1) % n];
-                if (!M.E.TryGetValue(PlanktonMesh.Key(s, e), out hs[i]))
+                if (!M.E.TryGetValue((s, e), out hs[i]))
                 {
                     hs[i] = H.Count;
                     H.Add(new PlanktonHalfedge { StartVertex = s });
                     H.Add(new PlanktonHalfedge { StartVertex = e, AdjacentFace = -1 });
-                    M.E[PlanktonMesh.Key(s, e)] = hs[i];
-                    M.E[PlanktonMesh.Key(e, s)] = hs[i] + 1;
+                    M.E[(s, e)] = hs[i];
+                    M.E[(e, s)] = hs[i] + 1;
                 }
                 H[hs[i]].AdjacentFace = f;
             }
