@@ -56,8 +56,6 @@ namespace Rhino.Geometry
         }
 
         public double DistanceTo(Point3f p) => ((Point3d)this).DistanceTo(p);
-
-        public override string ToString() => $"{X},{Y},{Z}";
     }
 
     /// <summary>A 2D point with value equality.</summary>
@@ -70,6 +68,9 @@ namespace Rhino.Geometry
         {
             X = x; Y = y;
         }
+
+        public override bool Equals(object o) => o is Point2d p && p.X == X && p.Y == Y;
+        public override int GetHashCode() => (X, Y).GetHashCode();
     }
 
     /// <summary>A vector in double precision.</summary>
