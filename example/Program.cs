@@ -184,6 +184,8 @@ namespace YellowExample
                         throw new FormatException("a face needs 3 or 4 vertices: " + line);
                 }
             }
+            // Rhino gives a mesh it reads its vertex normals, which some components read as stored.
+            mesh.Normals.ComputeNormals();
             return mesh;
         }
 
