@@ -1,0 +1,263 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Grasshopper.Kernel;
+using Rhino.Geometry;
+using Xunit;
+using Yellow.Deform;
+using Yellow.Deformers;
+using Yellow.Effect;
+using Yellow.Mesh_Deformers;
+
+namespace Yellow.Tests
+{
+    public class DeformTests
+    {
+        const double H = Math.PI / 2;
+
+        /// <summary>The octahedron with vertices 0..5 at +X, -X, +Y, -Y, +Z, -Z (centroid at the origin).</summary>
+        static Mesh Octahedron()
+        {
+            var m = new Mesh();
+            m.Vertices.AddVertices(new[] { new Point3d(1, 0, 0), new Point3d(-1, 0, 0), new Point3d(0, 1, 0), new Point3d(0, -1, 0), new Point3d(0, 0, 1), new Point3d(0, 0, -1) });
+            int[] f = { 0, 2, 4, 2, 1, 4, 1, 3, 4, 3, 0, 4, 2, 0, 5, 1, 2, 5, 3, 1, 5, 0, 3, 5 };
+            for (int i = 0; i < f.Length; i += 3)
+                m.Faces.AddFace(f[i], f[i + 1], f[i + 2]);
+            return m;
+        }
+
+        /// <summary>The vertices of the component's output mesh.</summary>
+        static List<Point3d> Pts(GH_Component c) => c.Out<Mesh>(0).Single().Points();
+
+        static void Near(double x, double y, double z, Point3d p)
+        {
+            Assert.Equal(x, p.X, 5);
+            Assert.Equal(y, p.Y, 5);
+            Assert.Equal(z, p.Z, 5);
+        }
+
+        [Fact]
+        public void FlattenRaisesTheVerticesBelowTheDistanceFromTheBottom()
+        {
+            var p = Pts(new GhcNewFlatten().Run(TestMeshes.Box(0, 0, 0, 10, 10, 10), 2.0, 0.0, 3.0));
+            Near(2, 0, 3, p[0]);
+            Near(10, 10, 3, p[2]);
+            Near(2, 10, 10, p[7]);
+            Near(10, 10, 10, p[6]);
+        }
+
+        [Fact]
+        public void ReverseSkewShearsBySignedDistancesFromPlanesThroughTheCentroid()
+        {
+            // Box 0..2: X by (y-1)x, then Y by -(x'-1)y, then Z by (y'-1)z.
+            var p = Pts(new GhcReverseSkew().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), 0.5, 0.25, 1.0));
+            Near(-0.5, 0.375, -0.625, p[0]);
+            Near(2.5, 1.625, 2.625, p[6]);
+        }
+
+        [Fact]
+        public void ChaghalizePushesVerticesAwayFromTheCenterByTheValue()
+        {
+            var p = Pts(new GhcSpherize().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), 2.0, new Point3d(0, 0, 0)));
+            double s = 2 + 2 / Math.Sqrt(3);
+            Near(0, 0, 0, p[0]);
+            Near(4, 0, 0, p[1]);
+            Near(s, s, s, p[6]);
+        }
+
+        [Fact]
+        public void SingleSideSkewShearsByPercentOfTheDistanceFromTheBottomPlanes()
+        {
+            // Box 0..2: X by -z x, then Y by -x' y, then Z by y' z (x, y, z in percent).
+            var p = Pts(new GhcSingleSideSkew().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), 50.0, 25.0, 100.0));
+            Near(0, 0, 0, p[0]);
+            Near(-1, 0.25, 2.25, p[4]);
+            Near(1, 1.75, 3.75, p[6]);
+        }
+
+        [Fact]
+        public void NoiseLeavesEachVertexOrMovesItAgainstItsNormalScaledPerAxis()
+        {
+            var box = TestMeshes.Box(0, 0, 0, 2, 2, 2);
+            var before = box.Points();
+            var n = Enumerable.Range(0, 8).Select(i => (Vector3d)box.Normals[i]).ToList();
+            var c = new GhcNoise().Run(box, 1.0, 2.0, 3.0);
+            var p = Pts(c);
+            Assert.Equal(6, c.Out<Mesh>(0).Single().Faces.Count);
+            for (int i = 0; i < 8; i++)
+            {
+                var moved = before[i] - new Vector3d(n[i].X, 2 * n[i].Y, 3 * n[i].Z);
+                Assert.True(p[i].DistanceTo(before[i]) < 1e-5 || p[i].DistanceTo(moved) < 1e-5);
+            }
+        }
+
+        [Fact]
+        public void BendTurnsTheTwoSidesOfEachPlaneOppositeWays()
+        {
+            // Box 0..4 x 0..2 x 0..2 about (2, 1, 1): vertex 0 turns +Y, -X, +Z; vertex 6 turns -Y, -X, +Z.
+            var p = Pts(new GhcBend().Run(TestMeshes.Box(0, 0, 0, 4, 2, 2), H, H, H));
+            Near(0, 0, 2, p[0]);
+            Near(0, 0, 0, p[6]);
+        }
+
+        [Fact]
+        public void GravityPullsVerticesTowardTheAxisStartByTheirDistanceFromIt()
+        {
+            // Axis 0..10 on Z: the middle 70% runs from z 8.5 to 1.5, so vv = (0, 0, -7).
+            var p = Pts(new GhcGravity().Run(TestMeshes.Box(0, 0, 2, 2, 1, 4), 0.1, new LineCurve(new Point3d(0, 0, 0), new Point3d(0, 0, 10))));
+            Near(0, 0, 2, p[0]);
+            Near(2, 0, 0.6, p[1]);
+            Near(2, 1, 4 - 0.7 * Math.Sqrt(5), p[6]);
+        }
+
+        [Fact]
+        public void InflateMovesVerticesAlongTheirNormalsScaledPerAxis()
+        {
+            // The area-weighted normal at vertex 0 of this box is (-1, -2, -2) / 3.
+            var p = Pts(new GhcInflate().Run(TestMeshes.Box(0, 0, 0, 4, 2, 2), 3.0, 1.5, 6.0));
+            Near(-1, -1, -4, p[0]);
+            Near(5, 3, 6, p[6]);
+        }
+
+        [Fact]
+        public void InflateBalloonAddsTheUnitDirectionFromTheCentroidToTheNormal()
+        {
+            // Vertex 0: normal (-1, -2, -2) / 3, direction from (2, 1, 1) (-2, -1, -1) / sqrt 6.
+            var p = Pts(new GhcInflateBaloon().Run(TestMeshes.Box(0, 0, 0, 4, 2, 2), 3.0, 1.5, 6.0));
+            double r = Math.Sqrt(6);
+            Near(-1 - 6 / r, -1 - 1.5 / r, -4 - 6 / r, p[0]);
+            Near(5 + 6 / r, 3 + 1.5 / r, 6 + 6 / r, p[6]);
+        }
+
+        [Fact]
+        public void PerspectiveShiftsBySquaredDistanceFromTheBottomOrForNegativeFromTheTop()
+        {
+            var p = Pts(new GhcPerspective().Run(TestMeshes.Box(0, 0, 0, 4, 2, 2), 5.0, -10.0, 25.0));
+            Near(0, -0.4, 0, p[0]);
+            Near(4.8, 2, 3, p[6]);
+        }
+
+        [Fact]
+        public void RadialFlattenPullsFarVerticesOntoCylindersAroundThreeAxes()
+        {
+            // Radii 1 about Y (X input), 1.5 about Z (Z input; sqrt 2 is inside, kept), 1 about X (Y input).
+            var p = Pts(new GhcRFlattencs().Run(TestMeshes.Box(-1, -1, -1, 1, 1, 1), 1.0, 1.0, 1.5));
+            Near(Math.Sqrt(0.5), Math.Sqrt(2.0 / 3), Math.Sqrt(1.0 / 3), p[6]);
+            Near(-Math.Sqrt(0.5), -Math.Sqrt(2.0 / 3), -Math.Sqrt(1.0 / 3), p[0]);
+        }
+
+        [Fact]
+        public void SmoothBendTurnsEachVertexByTheInputTimesItsPlaceAlongTheMesh()
+        {
+            // Box 0..2 about (1, 1, 1): Z turns about -X by its Y place, X about -Y and Y about -X by its Z place.
+            var p = Pts(new GhcSBend().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), H, Math.PI, H));
+            Near(0, 0, 0, p[0]);
+            Near(0, 0, 0, p[3]);
+            Near(0, 2, 0, p[5]);
+            Near(2, 0, 0, p[6]);
+        }
+
+        [Fact]
+        public void SphericalFlattenPullsOnlyVerticesOutsideTheSphereOntoIt()
+        {
+            // Grid 0..2 about (1, 1, 0): corners lie sqrt 2 out, edge midpoints 1.
+            var p = Pts(new GhcSFlatten().Run(TestMeshes.Grid(2), 1.0));
+            double d = Math.Sqrt(0.5);
+            Near(1 + d, 1 + d, 0, p[8]);
+            Near(1 - d, 1 - d, 0, p[0]);
+            Near(1, 0, 0, p[1]);
+            Near(1, 1, 0, p[4]);
+        }
+
+        [Fact]
+        public void SmoothSkewShiftsByTheProductOfTheDistancesToBothBoundingPlanes()
+        {
+            // Octahedron: X by (z*z-1)x, then Y by (x'*x'-1)y, then Z by (y'*y'-1)z (in percent).
+            var p = Pts(new GhcSSkew().Run(Octahedron(), 50.0, 25.0, 100.0));
+            Near(0.5, -0.1875, -0.96484375, p[0]);
+            Near(0, -0.25, 0.0625, p[4]);
+        }
+
+        [Fact]
+        public void SkewShearsByUnsignedDistancesFromPlanesThroughTheCentroid()
+        {
+            // Box 0..2: X by |y-1|x, then Y by |x'-1|y, then Z by |y'-1|z.
+            var p = Pts(new GhcSkew().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), 0.5, 0.25, 1.0));
+            Near(0.5, 0.125, 0.875, p[0]);
+            Near(2.5, 2.375, 3.375, p[6]);
+        }
+
+        [Fact]
+        public void SqueezeMovesByPlaneDistancesTimesTheOffsetFromTheCentroid()
+        {
+            // Octahedron: each tip moves along its axis by -input/10000 of its offset.
+            var p = Pts(new GhcSqueeze().Run(Octahedron(), 5000.0, 2000.0, -5000.0));
+            Near(1.5, 0, 0, p[0]);
+            Near(-1.5, 0, 0, p[1]);
+            Near(0, 1.2, 0, p[2]);
+            Near(0, 0, -0.5, p[5]);
+        }
+
+        [Fact]
+        public void TaperScalesAcrossEachAxisByThePlaceAlongIt()
+        {
+            // Box 0..2: Z 50 scales the bottom in X, Y by 0.5; X -50 the +X end in Y, Z by 0.5; Y 100 by the Y place.
+            var p = Pts(new GhcTaper().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), -50.0, 100.0, 50.0));
+            Near(0.859375, 0.5625, 0.75390625, p[0]);
+            Near(1.75, 1.5, 1.375, p[6]);
+        }
+
+        [Fact]
+        public void TwistTurnsAboutTheAxisDirectionThroughTheCentroidByValueTimesParameter()
+        {
+            var p = Pts(new GhcTwist().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), H, new LineCurve(new Point3d(5, 5, 0), new Point3d(5, 5, 1))));
+            Near(0, 0, 0, p[0]);
+            Near(2, 0, 2, p[6]);
+            Near(2, 2, 2, p[7]);
+        }
+
+        [Fact]
+        public void PointGetterGivesEachAxisExtremeAtTheCentroidsOtherCoordinates()
+        {
+            var m = new Mesh();
+            m.Vertices.AddVertices(new[] { new Point3d(3, 0, -1), new Point3d(-2, 5, 4), new Point3d(2, -2, 0) });
+            var c = m.Centroid();
+            Near(1, 1, 1, c);
+            var g = new PointGetter(m, c);
+            Near(1, 1, -1, g.BottomZ());
+            Near(1, 1, 4, g.TopZ());
+            Near(-2, 1, 1, g.BottomX());
+            Near(3, 1, 1, g.TopX());
+            Near(1, -2, 1, g.BottomY());
+            Near(1, 5, 1, g.TopY());
+            m.Vertices[0] = new Point3f(3, 0, 7);
+            Near(1, 1, 7, g.TopZ());
+        }
+
+        [Fact]
+        public void TaperRejectsAValueOutsideMinus100To100()
+        {
+            var c = new GhcTaper().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), 0.0, -100.5, 0.0);
+            Assert.Equal(new[] { "Hey, the input must be a value between -100 to 100" }, c.RuntimeMessages(GH_RuntimeMessageLevel.Error));
+            Assert.Empty(c.Outputs[0].Data);
+        }
+
+        [Fact]
+        public void DeformBranches()
+        {
+            // Flatten: negative values flatten from the top side.
+            var p = Pts(new GhcNewFlatten().Run(TestMeshes.Box(0, 0, 0, 10, 10, 10), -2.0, 0.0, -3.0));
+            Near(0, 0, 0, p[0]);
+            Near(8, 10, 7, p[6]);
+            // Bend: a vertex on the plane (octahedron's +X and -X tips at z = 0) turns as the positive side.
+            p = Pts(new GhcBend().Run(Octahedron(), H, 0.0, 0.0));
+            Near(0, 0, -1, p[0]);
+            Near(0, 0, 1, p[1]);
+            Near(1, 0, 0, p[4]);
+            // Radial Flatten registers no default radius: a missing one stops the solve.
+            var c = new GhcRFlattencs().Run(TestMeshes.Box(-1, -1, -1, 1, 1, 1), null, 1.0, 1.0);
+            Assert.Equal(new[] { "Input parameter X failed to collect data" }, c.RuntimeMessages(GH_RuntimeMessageLevel.Warning));
+            Assert.Empty(c.Outputs[0].Data);
+        }
+    }
+}
