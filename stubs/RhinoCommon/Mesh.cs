@@ -1,5 +1,4 @@
 // Stand-in for Rhino's SDK (RhinoCommon), Rhino.Geometry: polygon meshes, a plain working replacement.
-using System.Collections.Generic;
 using System.Linq;
 using Rhino.Geometry.Collections;
 
@@ -77,20 +76,8 @@ namespace Rhino.Geometry
         {
             get
             {
-                var id = new Dictionary<(float, float, float), int>();
-                var edges = new Dictionary<(int, int), int>();
-                foreach (var f in Faces)
-                {
-                    var c = f.Corners.Select(v => (Vertices[v].X, Vertices[v].Y, Vertices[v].Z)).Select(p => id.TryGetValue(p, out int k) ? k : id[p] = id.Count).ToArray();
-                    for (int i = 0; i < c.Length; i++)
-                    {
-                        int a = c[i], b = c[(i + 1) % c.Length];
-                        var e = a < b ? (a, b) : (b, a);
-                        edges.TryGetValue(e, out int m);
-                        edges[e] = m + 1;
-                    }
-                }
-                return edges.Count > 0 && edges.Values.All(m => m == 2);
+                var edges = EdgeFaces(PositionIds());
+                return edges.Count > 0 && edges.Values.All(l => l.Count == 2);
             }
         }
     }
