@@ -8,6 +8,7 @@ using Yellow.Deform;
 using Yellow.Deformers;
 using Yellow.Effect;
 using Yellow.Mesh_Deformers;
+using static Yellow.Tests.TestMeshes;
 
 namespace Yellow.Tests
 {
@@ -29,21 +30,14 @@ namespace Yellow.Tests
         /// <summary>The vertices of the component's output mesh.</summary>
         static List<Point3d> Pts(GH_Component c) => c.Out<Mesh>(0).Single().Points();
 
-        static void Near(double x, double y, double z, Point3d p)
-        {
-            Assert.Equal(x, p.X, 5);
-            Assert.Equal(y, p.Y, 5);
-            Assert.Equal(z, p.Z, 5);
-        }
-
         [Fact]
         public void FlattenRaisesTheVerticesBelowTheDistanceFromTheBottom()
         {
             var p = Pts(new GhcNewFlatten().Run(TestMeshes.Box(0, 0, 0, 10, 10, 10), 2.0, 0.0, 3.0));
-            Near(2, 0, 3, p[0]);
-            Near(10, 10, 3, p[2]);
-            Near(2, 10, 10, p[7]);
-            Near(10, 10, 10, p[6]);
+            At(p[0], 2, 0, 3);
+            At(p[2], 10, 10, 3);
+            At(p[7], 2, 10, 10);
+            At(p[6], 10, 10, 10);
         }
 
         [Fact]
@@ -51,8 +45,8 @@ namespace Yellow.Tests
         {
             // Box 0..2: X by (y-1)x, then Y by -(x'-1)y, then Z by (y'-1)z.
             var p = Pts(new GhcReverseSkew().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), 0.5, 0.25, 1.0));
-            Near(-0.5, 0.375, -0.625, p[0]);
-            Near(2.5, 1.625, 2.625, p[6]);
+            At(p[0], -0.5, 0.375, -0.625);
+            At(p[6], 2.5, 1.625, 2.625);
         }
 
         [Fact]
@@ -60,9 +54,9 @@ namespace Yellow.Tests
         {
             var p = Pts(new GhcSpherize().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), 2.0, new Point3d(0, 0, 0)));
             double s = 2 + 2 / Math.Sqrt(3);
-            Near(0, 0, 0, p[0]);
-            Near(4, 0, 0, p[1]);
-            Near(s, s, s, p[6]);
+            At(p[0], 0, 0, 0);
+            At(p[1], 4, 0, 0);
+            At(p[6], s, s, s);
         }
 
         [Fact]
@@ -70,9 +64,9 @@ namespace Yellow.Tests
         {
             // Box 0..2: X by -z x, then Y by -x' y, then Z by y' z (x, y, z in percent).
             var p = Pts(new GhcSingleSideSkew().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), 50.0, 25.0, 100.0));
-            Near(0, 0, 0, p[0]);
-            Near(-1, 0.25, 2.25, p[4]);
-            Near(1, 1.75, 3.75, p[6]);
+            At(p[0], 0, 0, 0);
+            At(p[4], -1, 0.25, 2.25);
+            At(p[6], 1, 1.75, 3.75);
         }
 
         [Fact]
@@ -96,8 +90,8 @@ namespace Yellow.Tests
         {
             // Box 0..4 x 0..2 x 0..2 about (2, 1, 1): vertex 0 turns +Y, -X, +Z; vertex 6 turns -Y, -X, +Z.
             var p = Pts(new GhcBend().Run(TestMeshes.Box(0, 0, 0, 4, 2, 2), H, H, H));
-            Near(0, 0, 2, p[0]);
-            Near(0, 0, 0, p[6]);
+            At(p[0], 0, 0, 2);
+            At(p[6], 0, 0, 0);
         }
 
         [Fact]
@@ -105,9 +99,9 @@ namespace Yellow.Tests
         {
             // Axis 0..10 on Z: the middle 70% runs from z 8.5 to 1.5, so vv = (0, 0, -7).
             var p = Pts(new GhcGravity().Run(TestMeshes.Box(0, 0, 2, 2, 1, 4), 0.1, new LineCurve(new Point3d(0, 0, 0), new Point3d(0, 0, 10))));
-            Near(0, 0, 2, p[0]);
-            Near(2, 0, 0.6, p[1]);
-            Near(2, 1, 4 - 0.7 * Math.Sqrt(5), p[6]);
+            At(p[0], 0, 0, 2);
+            At(p[1], 2, 0, 0.6);
+            At(p[6], 2, 1, 4 - 0.7 * Math.Sqrt(5));
         }
 
         [Fact]
@@ -115,8 +109,8 @@ namespace Yellow.Tests
         {
             // The area-weighted normal at vertex 0 of this box is (-1, -2, -2) / 3.
             var p = Pts(new GhcInflate().Run(TestMeshes.Box(0, 0, 0, 4, 2, 2), 3.0, 1.5, 6.0));
-            Near(-1, -1, -4, p[0]);
-            Near(5, 3, 6, p[6]);
+            At(p[0], -1, -1, -4);
+            At(p[6], 5, 3, 6);
         }
 
         [Fact]
@@ -125,16 +119,16 @@ namespace Yellow.Tests
             // Vertex 0: normal (-1, -2, -2) / 3, direction from (2, 1, 1) (-2, -1, -1) / sqrt 6.
             var p = Pts(new GhcInflateBaloon().Run(TestMeshes.Box(0, 0, 0, 4, 2, 2), 3.0, 1.5, 6.0));
             double r = Math.Sqrt(6);
-            Near(-1 - 6 / r, -1 - 1.5 / r, -4 - 6 / r, p[0]);
-            Near(5 + 6 / r, 3 + 1.5 / r, 6 + 6 / r, p[6]);
+            At(p[0], -1 - 6 / r, -1 - 1.5 / r, -4 - 6 / r);
+            At(p[6], 5 + 6 / r, 3 + 1.5 / r, 6 + 6 / r);
         }
 
         [Fact]
         public void PerspectiveShiftsBySquaredDistanceFromTheBottomOrForNegativeFromTheTop()
         {
             var p = Pts(new GhcPerspective().Run(TestMeshes.Box(0, 0, 0, 4, 2, 2), 5.0, -10.0, 25.0));
-            Near(0, -0.4, 0, p[0]);
-            Near(4.8, 2, 3, p[6]);
+            At(p[0], 0, -0.4, 0);
+            At(p[6], 4.8, 2, 3);
         }
 
         [Fact]
@@ -142,8 +136,8 @@ namespace Yellow.Tests
         {
             // Radii 1 about Y (X input), 1.5 about Z (Z input; sqrt 2 is inside, kept), 1 about X (Y input).
             var p = Pts(new GhcRFlattencs().Run(TestMeshes.Box(-1, -1, -1, 1, 1, 1), 1.0, 1.0, 1.5));
-            Near(Math.Sqrt(0.5), Math.Sqrt(2.0 / 3), Math.Sqrt(1.0 / 3), p[6]);
-            Near(-Math.Sqrt(0.5), -Math.Sqrt(2.0 / 3), -Math.Sqrt(1.0 / 3), p[0]);
+            At(p[6], Math.Sqrt(0.5), Math.Sqrt(2.0 / 3), Math.Sqrt(1.0 / 3));
+            At(p[0], -Math.Sqrt(0.5), -Math.Sqrt(2.0 / 3), -Math.Sqrt(1.0 / 3));
         }
 
         [Fact]
@@ -151,10 +145,10 @@ namespace Yellow.Tests
         {
             // Box 0..2 about (1, 1, 1): Z turns about -X by its Y place, X about -Y and Y about -X by its Z place.
             var p = Pts(new GhcSBend().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), H, Math.PI, H));
-            Near(0, 0, 0, p[0]);
-            Near(0, 0, 0, p[3]);
-            Near(0, 2, 0, p[5]);
-            Near(2, 0, 0, p[6]);
+            At(p[0], 0, 0, 0);
+            At(p[3], 0, 0, 0);
+            At(p[5], 0, 2, 0);
+            At(p[6], 2, 0, 0);
         }
 
         [Fact]
@@ -163,10 +157,10 @@ namespace Yellow.Tests
             // Grid 0..2 about (1, 1, 0): corners lie sqrt 2 out, edge midpoints 1.
             var p = Pts(new GhcSFlatten().Run(TestMeshes.Grid(2), 1.0));
             double d = Math.Sqrt(0.5);
-            Near(1 + d, 1 + d, 0, p[8]);
-            Near(1 - d, 1 - d, 0, p[0]);
-            Near(1, 0, 0, p[1]);
-            Near(1, 1, 0, p[4]);
+            At(p[8], 1 + d, 1 + d, 0);
+            At(p[0], 1 - d, 1 - d, 0);
+            At(p[1], 1, 0, 0);
+            At(p[4], 1, 1, 0);
         }
 
         [Fact]
@@ -174,8 +168,8 @@ namespace Yellow.Tests
         {
             // Octahedron: X by (z*z-1)x, then Y by (x'*x'-1)y, then Z by (y'*y'-1)z (in percent).
             var p = Pts(new GhcSSkew().Run(Octahedron(), 50.0, 25.0, 100.0));
-            Near(0.5, -0.1875, -0.96484375, p[0]);
-            Near(0, -0.25, 0.0625, p[4]);
+            At(p[0], 0.5, -0.1875, -0.96484375);
+            At(p[4], 0, -0.25, 0.0625);
         }
 
         [Fact]
@@ -183,8 +177,8 @@ namespace Yellow.Tests
         {
             // Box 0..2: X by |y-1|x, then Y by |x'-1|y, then Z by |y'-1|z.
             var p = Pts(new GhcSkew().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), 0.5, 0.25, 1.0));
-            Near(0.5, 0.125, 0.875, p[0]);
-            Near(2.5, 2.375, 3.375, p[6]);
+            At(p[0], 0.5, 0.125, 0.875);
+            At(p[6], 2.5, 2.375, 3.375);
         }
 
         [Fact]
@@ -192,10 +186,10 @@ namespace Yellow.Tests
         {
             // Octahedron: each tip moves along its axis by -input/10000 of its offset.
             var p = Pts(new GhcSqueeze().Run(Octahedron(), 5000.0, 2000.0, -5000.0));
-            Near(1.5, 0, 0, p[0]);
-            Near(-1.5, 0, 0, p[1]);
-            Near(0, 1.2, 0, p[2]);
-            Near(0, 0, -0.5, p[5]);
+            At(p[0], 1.5, 0, 0);
+            At(p[1], -1.5, 0, 0);
+            At(p[2], 0, 1.2, 0);
+            At(p[5], 0, 0, -0.5);
         }
 
         [Fact]
@@ -203,17 +197,17 @@ namespace Yellow.Tests
         {
             // Box 0..2: Z 50 scales the bottom in X, Y by 0.5; X -50 the +X end in Y, Z by 0.5; Y 100 by the Y place.
             var p = Pts(new GhcTaper().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), -50.0, 100.0, 50.0));
-            Near(0.859375, 0.5625, 0.75390625, p[0]);
-            Near(1.75, 1.5, 1.375, p[6]);
+            At(p[0], 0.859375, 0.5625, 0.75390625);
+            At(p[6], 1.75, 1.5, 1.375);
         }
 
         [Fact]
         public void TwistTurnsAboutTheAxisDirectionThroughTheCentroidByValueTimesParameter()
         {
             var p = Pts(new GhcTwist().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), H, new LineCurve(new Point3d(5, 5, 0), new Point3d(5, 5, 1))));
-            Near(0, 0, 0, p[0]);
-            Near(2, 0, 2, p[6]);
-            Near(2, 2, 2, p[7]);
+            At(p[0], 0, 0, 0);
+            At(p[6], 2, 0, 2);
+            At(p[7], 2, 2, 2);
         }
 
         [Fact]
@@ -222,16 +216,16 @@ namespace Yellow.Tests
             var m = new Mesh();
             m.Vertices.AddVertices(new[] { new Point3d(3, 0, -1), new Point3d(-2, 5, 4), new Point3d(2, -2, 0) });
             var c = m.Centroid();
-            Near(1, 1, 1, c);
+            At(c, 1, 1, 1);
             var g = new PointGetter(m, c);
-            Near(1, 1, -1, g.BottomZ());
-            Near(1, 1, 4, g.TopZ());
-            Near(-2, 1, 1, g.BottomX());
-            Near(3, 1, 1, g.TopX());
-            Near(1, -2, 1, g.BottomY());
-            Near(1, 5, 1, g.TopY());
+            At(g.BottomZ(), 1, 1, -1);
+            At(g.TopZ(), 1, 1, 4);
+            At(g.BottomX(), -2, 1, 1);
+            At(g.TopX(), 3, 1, 1);
+            At(g.BottomY(), 1, -2, 1);
+            At(g.TopY(), 1, 5, 1);
             m.Vertices[0] = new Point3f(3, 0, 7);
-            Near(1, 1, 7, g.TopZ());
+            At(g.TopZ(), 1, 1, 7);
         }
 
         [Fact]
@@ -247,13 +241,13 @@ namespace Yellow.Tests
         {
             // Flatten: negative values flatten from the top side.
             var p = Pts(new GhcNewFlatten().Run(TestMeshes.Box(0, 0, 0, 10, 10, 10), -2.0, 0.0, -3.0));
-            Near(0, 0, 0, p[0]);
-            Near(8, 10, 7, p[6]);
+            At(p[0], 0, 0, 0);
+            At(p[6], 8, 10, 7);
             // Bend: a vertex on the plane (octahedron's +X and -X tips at z = 0) turns as the positive side.
             p = Pts(new GhcBend().Run(Octahedron(), H, 0.0, 0.0));
-            Near(0, 0, -1, p[0]);
-            Near(0, 0, 1, p[1]);
-            Near(1, 0, 0, p[4]);
+            At(p[0], 0, 0, -1);
+            At(p[1], 0, 0, 1);
+            At(p[4], 1, 0, 0);
             // Radial Flatten registers no default radius: a missing one stops the solve.
             var c = new GhcRFlattencs().Run(TestMeshes.Box(-1, -1, -1, 1, 1, 1), null, 1.0, 1.0);
             Assert.Equal(new[] { "Input parameter X failed to collect data" }, c.RuntimeMessages(GH_RuntimeMessageLevel.Warning));

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Rhino.Geometry;
 using Xunit;
+using static Yellow.Tests.TestMeshes;
 using Yellow.Utilities;
 
 namespace Yellow.Tests
@@ -32,13 +33,6 @@ namespace Yellow.Tests
             var m = TestMeshes.Grid(2);
             m.Vertices[1] = new Point3f(1, 0, 1);
             return m;
-        }
-
-        static void At(Point3d p, double x, double y, double z)
-        {
-            Assert.Equal(x, p.X, 5);
-            Assert.Equal(y, p.Y, 5);
-            Assert.Equal(z, p.Z, 5);
         }
 
         static void Has(Mesh m, double x, double y, double z)

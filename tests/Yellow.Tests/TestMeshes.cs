@@ -59,6 +59,14 @@ namespace Yellow.Tests
             return m;
         }
 
+        /// <summary>Asserts the point's coordinates to 5 decimals (mesh vertices are single precision).</summary>
+        public static void At(Point3d p, double x, double y, double z)
+        {
+            Xunit.Assert.Equal(x, p.X, 5);
+            Xunit.Assert.Equal(y, p.Y, 5);
+            Xunit.Assert.Equal(z, p.Z, 5);
+        }
+
         /// <summary>Solves the component on the inputs, given by index, and returns it.</summary>
         public static T Run<T>(this T component, params object[] inputs) where T : GH_Component
         {

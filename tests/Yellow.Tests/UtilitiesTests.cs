@@ -3,19 +3,13 @@ using System.Linq;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
 using Xunit;
+using static Yellow.Tests.TestMeshes;
 using Yellow.Utilities;
 
 namespace Yellow.Tests
 {
     public class UtilitiesTests
     {
-        static void At(Point3d p, double x, double y, double z)
-        {
-            Assert.Equal(x, p.X, 5);
-            Assert.Equal(y, p.Y, 5);
-            Assert.Equal(z, p.Z, 5);
-        }
-
         // Two curves from the XY plane ending at (1,0,2) and (3,1,5).
         static Curve[] Bases()
         {

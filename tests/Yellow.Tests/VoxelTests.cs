@@ -2,6 +2,7 @@ using System.Linq;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
 using Xunit;
+using static Yellow.Tests.TestMeshes;
 using Yellow.Voxel;
 using Yellow.Voxel.Voxeltype;
 
@@ -229,12 +230,7 @@ namespace Yellow.Tests
 
         static Mesh Vox(double half, double x, double y, double z) => new VoxelMesh(half, new Point3d(x, y, z)).ToRhinoMesh();
 
-        static void Near(Point3d expected, Point3d actual)
-        {
-            Assert.Equal(expected.X, actual.X, 5);
-            Assert.Equal(expected.Y, actual.Y, 5);
-            Assert.Equal(expected.Z, actual.Z, 5);
-        }
+        static void Near(Point3d expected, Point3d actual) => At(actual, expected.X, expected.Y, expected.Z);
 
         // Closed, and every face normal points away from the centre of the (box-shaped) mesh.
         static void ClosedOutward(Mesh m)
