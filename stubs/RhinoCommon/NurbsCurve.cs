@@ -1,6 +1,6 @@
 // Stand-in for Rhino's SDK (RhinoCommon), Rhino.Geometry: NURBS curves, a plain working replacement.
 //
-// Representation (for part 2's ClosestPoint and friends): a NurbsCurve is EITHER
+// Representation (read by ClosestPoint, PointAt and the other curve operations): a NurbsCurve is EITHER
 //  - a circle, kept exactly (from Circle.ToNurbsCurve): Circle != null, Pts empty; the
 //    normalized position s in 0..1 is the angle 2*pi*s from Circle.Plane.XAxis towards its
 //    YAxis (Circle.PointAt(angle)); domain 0..2*pi; or

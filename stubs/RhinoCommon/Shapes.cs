@@ -144,8 +144,6 @@ namespace Rhino.Geometry
     /// <summary>An ordered list of points.</summary>
     public class Polyline : List<Point3d>
     {
-        public Polyline() { }
-
         public Polyline(IEnumerable<Point3d> points) : base(points) { }
     }
 }
