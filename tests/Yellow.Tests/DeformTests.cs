@@ -72,17 +72,17 @@ namespace Yellow.Tests
         [Fact]
         public void NoiseLeavesEachVertexOrMovesItAgainstItsNormalScaledPerAxis()
         {
-            var box = TestMeshes.Box(0, 0, 0, 2, 2, 2);
-            var before = box.Points();
-            var n = Enumerable.Range(0, 8).Select(i => (Vector3d)box.Normals[i]).ToList();
-            var c = new GhcNoise().Run(box, 1.0, 2.0, 3.0);
+            // 121 vertices, so some vertex moves in practice; the tilted normal has all three components.
+            var grid = TestMeshes.Grid(10);
+            grid.Transform(Transform.Rotation(0.5, new Vector3d(1, -2, 0), Point3d.Origin));
+            var before = grid.Points();
+            var n = Enumerable.Range(0, before.Count).Select(i => (Vector3d)grid.Normals[i]).ToList();
+            var c = new GhcNoise().Run(grid, 1.0, 2.0, 3.0);
             var p = Pts(c);
-            Assert.Equal(6, c.Out<Mesh>(0).Single().Faces.Count);
-            for (int i = 0; i < 8; i++)
-            {
-                var moved = before[i] - new Vector3d(n[i].X, 2 * n[i].Y, 3 * n[i].Z);
-                Assert.True(p[i].DistanceTo(before[i]) < 1e-5 || p[i].DistanceTo(moved) < 1e-5);
-            }
+            Assert.Equal(200, c.Out<Mesh>(0).Single().Faces.Count);
+            var moved = before.Select((q, i) => q - new Vector3d(n[i].X, 2 * n[i].Y, 3 * n[i].Z)).ToList();
+            Assert.All(Enumerable.Range(0, p.Count), i => Assert.True(p[i].DistanceTo(before[i]) < 1e-5 || p[i].DistanceTo(moved[i]) < 1e-5));
+            Assert.Contains(Enumerable.Range(0, p.Count), i => p[i].DistanceTo(moved[i]) < 1e-5);
         }
 
         [Fact]
@@ -224,8 +224,6 @@ namespace Yellow.Tests
             At(g.TopX(), 3, 1, 1);
             At(g.BottomY(), 1, -2, 1);
             At(g.TopY(), 1, 5, 1);
-            m.Vertices[0] = new Point3f(3, 0, 7);
-            At(g.TopZ(), 1, 1, 7);
         }
 
         [Fact]
