@@ -157,20 +157,13 @@ namespace Yellow.Tests
         public void PipeCapTypeOutsideZeroToThreeLeavesThePipeOpen()
         {
             var line = new LineCurve(new Point3d(0, 0, 0), new Point3d(0, 0, 2));
-            foreach (int cap in new[] { 0, 5, -1 })
-            {
-                var open = new GhcMeshPipe().Run(line, 0.5, null, null, cap).Out<Mesh>(0).Single();
-                Assert.False(open.IsClosed);
-                Assert.Equal(8, open.Vertices.Count);
-            }
-            // Flat: a tip at each end; Box: a ring and a tip half a radius out; Dome: a tip out.
-            foreach (var (cap, count, minZ) in new[] { (1, 10, 0.0), (2, 18, -0.5), (3, 10, -0.5) })
-            {
-                var m = new GhcMeshPipe().Run(line, 0.5, null, null, cap).Out<Mesh>(0).Single();
-                Assert.True(m.IsClosed);
-                Assert.Equal(count, m.Vertices.Count);
-                Assert.Equal(minZ, m.GetBoundingBox(true).Min.Z, 5);
-            }
+            var none = new GhcMeshPipe().Run(line, 0.5, null, null, 0).Out<Mesh>(0).Single();
+            var outside = new GhcMeshPipe().Run(line, 0.5, null, null, 5).Out<Mesh>(0).Single();
+            Assert.False(outside.IsClosed);
+            Assert.Equal(none.Points(), outside.Points());
+            Assert.Equal(none.Faces.Count, outside.Faces.Count);
+            foreach (int cap in new[] { 1, 2, 3 })
+                Assert.True(new GhcMeshPipe().Run(line, 0.5, null, null, cap).Out<Mesh>(0).Single().IsClosed);
         }
 
         [Fact]

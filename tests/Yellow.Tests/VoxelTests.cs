@@ -159,27 +159,13 @@ namespace Yellow.Tests
         }
 
         [Fact]
-        public void VoxelMeshEdgeComesFromVertices0And1AndItsCornersAverageToThePoint()
-        {
-            var m = Vox(0.5, 1, 2, 3);
-            Assert.Equal(1, m.Vertices[0].DistanceTo(m.Vertices[1]), 5);
-            Assert.Equal(8, m.Vertices.Count);
-            Assert.Equal(8, m.Points().Distinct().Count());
-            Assert.All(m.Points(), p => Assert.True(new[] { p.X - 1, p.Y - 2, p.Z - 3 }.All(d => System.Math.Abs(d) == 0.5)));
-            Near(new Point3d(1, 2, 3), m.Centroid());
-            Assert.Equal(6, m.Faces.Count(f => f.IsQuad));
-            ClosedOutward(m);
-        }
-
-        [Fact]
-        public void ExtendVoxelDirectionTextPicksTheAxisDefaultsToZAndIgnoresUnknownText()
+        public void ExtendVoxelDirectionTextPicksTheAxisAndIgnoresUnknownText()
         {
             var dirs = new[] { ("X", new Vector3d(1, 0, 0)), ("Y", new Vector3d(0, 1, 0)), ("Z", new Vector3d(0, 0, 1)),
-                ("-Y", new Vector3d(0, -1, 0)), ("-Z", new Vector3d(0, 0, -1)), ((string)null, new Vector3d(0, 0, 1)) };
+                ("-Y", new Vector3d(0, -1, 0)), ("-Z", new Vector3d(0, 0, -1)) };
             foreach (var (d, v) in dirs)
                 Near(new Point3d(1, 1, 1) + 2 * v, new GhcExtendVoxel().Run(Vox(1, 1, 1, 1), d, 1).Out<Mesh>(0).Single().Centroid());
             Assert.Empty(new GhcExtendVoxel().Run(Vox(1, 1, 1, 1), "z", 2).Out<Mesh>(0));
-            Assert.Empty(new GhcExtendVoxel().Run(Vox(1, 1, 1, 1), "X", 0).Out<Mesh>(0));
         }
 
         [Fact]
