@@ -157,13 +157,13 @@ namespace Yellow.Tests
         public void PipeCapTypeOutsideZeroToThreeLeavesThePipeOpen()
         {
             var line = new LineCurve(new Point3d(0, 0, 0), new Point3d(0, 0, 2));
-            var none = new GhcMeshPipe().Run(line, 0.5, null, null, 0).Out<Mesh>(0).Single();
-            var outside = new GhcMeshPipe().Run(line, 0.5, null, null, 5).Out<Mesh>(0).Single();
+            Mesh Pipe(int cap) => new GhcMeshPipe().Run(line, 0.5, null, null, cap).Out<Mesh>(0).Single();
+            Mesh none = Pipe(0), outside = Pipe(5);
             Assert.False(outside.IsClosed);
             Assert.Equal(none.Points(), outside.Points());
             Assert.Equal(none.Faces.Count, outside.Faces.Count);
             foreach (int cap in new[] { 1, 2, 3 })
-                Assert.True(new GhcMeshPipe().Run(line, 0.5, null, null, cap).Out<Mesh>(0).Single().IsClosed);
+                Assert.True(Pipe(cap).IsClosed);
         }
 
         [Fact]
