@@ -168,6 +168,8 @@ namespace Yellow.Utilities
             DA.GetData(0, ref iM);
             DA.GetData(1, ref divisions);
 
+            // The changes below go on a copy, so the mesh the input came from stays as it was.
+            iM = iM.DuplicateMesh();
             // convert Possibly quads to triangles.
             iM.Faces.ConvertQuadsToTriangles();
 

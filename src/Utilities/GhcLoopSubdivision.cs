@@ -311,11 +311,13 @@ namespace Yellow.Utilities
             Mesh mIn = null;
             int iter = 0;
 
-            DA.GetData(0, ref mIn);
+            if (!DA.GetData(0, ref mIn)) return;
             DA.GetData(1, ref iter);
 
 
-            // Loop needs triangles, so quads are split before building the halfedge mesh.
+            // Loop needs triangles, so quads are split before building the halfedge mesh, on a
+            // copy so that the mesh the input came from stays as it was.
+            mIn = mIn.DuplicateMesh();
             mIn.Faces.ConvertQuadsToTriangles();
             var iPM = mIn.ToPlanktonMesh();
 

@@ -6,8 +6,8 @@ using Rhino.Geometry;
 namespace Yellow.Utilities
 {
     /// <summary>
-    /// Removes from the input mesh the faces that are equal to faces of the mesh returned by
-    /// ExtractNonManifoldEdges, then outputs that same mesh instance.
+    /// Removes from a copy of the input mesh the faces that lie where faces of the mesh returned
+    /// by ExtractNonManifoldEdges lie, then outputs that copy.
     /// </summary>
     public class GhcManifold : GH_Component
     {
@@ -50,17 +50,25 @@ namespace Yellow.Utilities
         {
             Mesh M = new Mesh();
             DA.GetData(0, ref M);
+            // The extraction takes faces out of M, so it works on a copy.
+            M = M.DuplicateMesh();
 
 
             Mesh NonManifoldMesh = M.ExtractNonManifoldEdges(false);
-            for (int i = 0; i < M.Faces.Count; i++)
+            // The extraction gives null when there is nothing to take out.
+            for (int i = 0; NonManifoldMesh != null && i < M.Faces.Count; i++)
             {
                 for (int j = 0; j < NonManifoldMesh.Faces.Count; j++)
                 {
-                    // MeshFace values are compared by their vertex indices, not by position in
-                    // either face list.
-                    if (NonManifoldMesh.Faces[j] == M.Faces[i])
+                    // The extracted mesh numbers its vertices on its own, so faces are matched by
+                    // their centres, not by their vertex indices.
+                    if (NonManifoldMesh.Faces.GetFaceCenter(j) == M.Faces.GetFaceCenter(i))
+                    {
+                        // The next face moves into place i, so it is checked on the next pass.
                         M.Faces.RemoveAt(i);
+                        i--;
+                        break;
+                    }
 
                 }
 

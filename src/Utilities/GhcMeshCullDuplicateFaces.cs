@@ -49,8 +49,9 @@ namespace Yellow.Utilities
 
             DA.GetData(0, ref shape);
 
-            // The duplicate faces are taken out of shape and returned as a separate mesh. That
-            // mesh is not output, so only the culled shape goes on.
+            // The duplicate faces are taken out of a copy of shape and returned as a separate
+            // mesh. That mesh is not output, so only the culled copy goes on.
+            shape = shape.DuplicateMesh();
             shape.Faces.ExtractDuplicateFaces();
 
 

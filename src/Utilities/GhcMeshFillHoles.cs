@@ -46,8 +46,9 @@ namespace Yellow.Utilities
 
             DA.GetData(0, ref shape);
 
-            // The mesh is changed in place. Its boolean result is not checked, so the mesh is
-            // passed on even if some holes stay open.
+            // A copy is changed in place, so the mesh the input came from stays as it was. Its
+            // boolean result is not checked, so the mesh is passed on even if some holes stay open.
+            shape = shape.DuplicateMesh();
             shape.FillHoles(); //works only in Rhino 6
 
 

@@ -55,6 +55,8 @@ namespace Yellow.Utilities
             DA.GetData(0, ref mIn);
             DA.GetData(1, ref s);
 
+            // Welding and smoothing go on a copy, so the mesh the input came from stays as it was.
+            mIn = mIn.DuplicateMesh();
             // An angle tolerance of 3.14 rad, about 180°, welds nearly every edge. Shared vertices
             // then move together during smoothing instead of splitting apart.
             mIn.Weld(3.14); //this method can also weld based on angle

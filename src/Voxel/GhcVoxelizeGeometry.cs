@@ -29,6 +29,11 @@ namespace Yellow.Voxel {
 
             double size = 0;
             DA.GetData(1, ref size);
+            // A size of zero would make the sample loops below endless.
+            if (size == 0){
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "The voxel size must not be zero");
+                return;
+            }
 
             BoundingBox bbox = geometry.GetBoundingBox(true);
             // Shrinks the box by 1E-05 on every side, so the sample grid starts just inside the
@@ -65,10 +70,11 @@ namespace Yellow.Voxel {
                 }
             }
 
-            // The mesh and each sample point get the same rotation (0.2 radians about this axis
-            // through the origin), which leaves inside and outside unchanged. The unrotated point
-            // is the one that gets kept.
+            // A copy of the mesh and each sample point get the same rotation (0.2 radians about
+            // this axis through the origin), which leaves inside and outside unchanged. The
+            // unrotated point is the one that gets kept, and the input mesh is left as it was.
             Transform rot = Transform.Rotation(0.2, new Vector3d(0.3, 0.8,-0.5), Point3d.Origin);
+            geometry = geometry.DuplicateMesh();
             geometry.Transform(rot);
 
             List<Point3d> includedPoints = new List<Point3d>();

@@ -56,6 +56,15 @@ namespace Rhino.Geometry
             FaceNormals.List.Clear();
         }
 
+        /// <summary>A copy with its own vertices, faces and normals.</summary>
+        public Mesh DuplicateMesh()
+        {
+            var m = new Mesh();
+            m.Append(this);
+            m.FaceNormals.List.AddRange(FaceNormals.List);
+            return m;
+        }
+
         /// <summary>Reverses the vertex normals, the face normals and the face orientation as asked.</summary>
         public void Flip(bool vertexNormals, bool faceNormals, bool faceOrientation)
         {

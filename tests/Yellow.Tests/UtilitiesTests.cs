@@ -107,6 +107,35 @@ namespace Yellow.Tests
         }
 
         [Fact]
+        public void MeshComponentsLeaveTheirInputMeshAsItWas()
+        {
+            var manifold = new Mesh();
+            for (int i = 0; i < 6; i++)
+                manifold.Vertices.Add(i, i * i, 0);
+            manifold.Faces.AddFace(0, 1, 2);
+            manifold.Faces.AddFace(0, 1, 3);
+            manifold.Faces.AddFace(1, 0, 4);
+            var repeated = TestMeshes.Box(0, 0, 0, 1, 1, 1);
+            repeated.Faces.AddFace(3, 2, 1, 0);
+            var runs = new (GH_Component, Mesh, object)[]
+            {
+                (new GhcButterflySubdivision(), TestMeshes.Box(0, 0, 0, 1, 1, 1), 1), (new GhcLoopSubdivision(), TestMeshes.Box(0, 0, 0, 1, 1, 1), 1),
+                (new GhcSmooth(), TestMeshes.Grid(2), 1), (new GhcMeshFillHoles(), TestMeshes.OpenBox(0, 0, 0, 1, 1, 1), null),
+                (new GhcMeshCullDuplicateFaces(), repeated, null), (new GhcManifold(), manifold, null),
+                (new Yellow.Voxel.GhcVoxelizeGeometry(), TestMeshes.Box(0, 0, 0, 2, 2, 2), 1.0),
+            };
+            foreach (var (c, m, value) in runs)
+            {
+                var points = m.Points();
+                var faces = m.Faces.ToList();
+                c.Run(m, value);
+                Assert.Empty(c.RuntimeMessages(GH_RuntimeMessageLevel.Error));
+                Assert.Equal(points, m.Points());
+                Assert.Equal(faces, m.Faces);
+            }
+        }
+
+        [Fact]
         public void CullDuplicateFacesKeepsTheFirstOfARepeatedFace()
         {
             var m = TestMeshes.Box(0, 0, 0, 1, 1, 1);
