@@ -44,10 +44,10 @@ namespace Yellow.Voxel
                     facecenters.Add(CenterFace);
                 }
 
-                // A face is kept only if its centre occurs exactly once under exact == comparison.
-                // Centres that differ by rounding are both kept, and two or more coincident faces
+                // A face is kept only if no other face's centre lies within 1E-05 of its own, so
+                // centres that differ by rounding still match, and two or more coincident faces
                 // are all dropped. Counting over every face makes this quadratic in face count.
-                List<int> uniqueitems = facecenters.Select((value, index) => new { value, index }).Where(a => facecenters.Count(b => b == a.value) == 1).Select(a => a.index).ToList();
+                List<int> uniqueitems = facecenters.Select((value, index) => new { value, index }).Where(a => facecenters.Count(b => b.DistanceTo(a.value) < 1E-05) == 1).Select(a => a.index).ToList();
             
             
                 #region ReMesh

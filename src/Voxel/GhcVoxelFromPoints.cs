@@ -30,6 +30,10 @@ namespace Yellow.Voxel{
 
             double size = 0;
             DA.GetData(1, ref size);
+            if (size == 0){
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "The voxel size must not be zero");
+                return;
+            }
 
             // Several points can fall in one cell and give the same index triple.
             HashSet<VoxelIndex> voxels = new HashSet<VoxelIndex>();

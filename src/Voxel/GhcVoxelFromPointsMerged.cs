@@ -49,6 +49,11 @@ namespace Yellow.Voxel
             DA.GetDataList(0, points);
             var size = 0.0;
             DA.GetData(1, ref size);
+            if (size == 0)
+            {
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "The voxel size must not be zero");
+                return;
+            }
 
             // The set keeps one entry per distinct index, as VoxelIndex defines equality, so
             // several points in one cell give one cell.

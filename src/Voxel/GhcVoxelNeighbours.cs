@@ -6,8 +6,8 @@ using Rhino.Geometry;
 
 namespace Yellow.Voxel {
     /// <summary>
-    /// Finds, for the voxel at Index, the voxels whose centres lie one rounded edge length away
-    /// along a single axis.
+    /// Finds, for the voxel at Index, the voxels whose centres lie one edge length away (to the
+    /// nearest whole number of edges) along a single axis.
     /// </summary>
     public class GhcVoxelNeighbours : GH_Component {
         public GhcVoxelNeighbours()
@@ -43,9 +43,8 @@ namespace Yellow.Voxel {
             // The distance between the first two vertices is taken as the edge length. An Index
             // outside the list throws here.
             double a = allboxes[search].Vertices[0].DistanceTo(allboxes[search].Vertices[1]);
-            // Distances are compared after rounding to whole units. With an edge of 2.0, any
-            // centre about 1.5 to 2.5 away matches.
-            double rounded = Math.Round(a);
+            // Distances are compared in edge lengths, rounded to whole edges. With an edge of 0.7,
+            // any centre about 0.35 to 1.05 away matches, so the cell two edges away (1.4) does not.
             Point3d maincenter = allboxes[search].Centroid();
             List<Point3d> allcenters = new List<Point3d>();
             for (int i = 0; i < allboxes.Count; i++) {
@@ -54,9 +53,8 @@ namespace Yellow.Voxel {
             List<Mesh> boxes = new List<Mesh>();
             List<int> indices = new List<int>();
             for (int i = 0; i < allboxes.Count; i++) {
-                // The voxel itself is at distance 0, so it matches only when the rounded edge is
-                // 0.
-                if (Math.Round(allcenters[i].DistanceTo(maincenter)) == rounded) {
+                // The voxel itself is at distance 0, so it never matches.
+                if (Math.Round(allcenters[i].DistanceTo(maincenter) / a) == 1) {
                     boxes.Add(allboxes[i]);
                     indices.Add(i);
                 }

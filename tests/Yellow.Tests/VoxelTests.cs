@@ -66,6 +66,14 @@ namespace Yellow.Tests
         }
 
         [Fact]
+        public void MergeVoxelDropsSharedWallsWhoseCentresDifferByRounding()
+        {
+            // Half edge 0.15 at x 0.2 and 0.5: the shared wall at x 0.35 lands on neighbouring floats.
+            var m = new GhcMergeVoxel().Run(new[] { Vox(0.15, 0.2, 0, 0), Vox(0.15, 0.5, 0, 0) }.ToList()).Out<Mesh>(0).Single();
+            Assert.Equal(10, m.Faces.Count);
+        }
+
+        [Fact]
         public void MergeVoxelDropsEveryCoincidentFaceSoADuplicatedVoxelVanishes()
         {
             var m = new GhcMergeVoxel().Run(new[] { Cell(1, 0, 0, 0), Cell(1, 0, 0, 0) }.ToList()).Out<Mesh>(0).Single();
@@ -118,6 +126,9 @@ namespace Yellow.Tests
             var outs = Enumerable.Range(0, 6).Select(i => c.Out<int?>(i).Single()).ToArray();
             // Outputs: Right gets +X, Left -X, Up +Y, Down -Y, Top +Z, Bottom -Z.
             Assert.Equal(new int?[] { 1, null, 2, null, null, 3 }, outs);
+            // Edge 0.7: the cell two edges away (1.4) is not taken for the adjacent one.
+            var row = new[] { Cell(0.7, 0, 0, 0), Cell(0.7, 1, 0, 0), Cell(0.7, 2, 0, 0) };
+            Assert.Equal(1, new GhcVoxelNeighbours().Run(row, 0).Out<int?>(0).Single());
         }
 
         [Fact]
@@ -141,6 +152,14 @@ namespace Yellow.Tests
                         Assert.Contains(new Point3d(x, y, z), mins);
             Assert.All(mins, p => Assert.True(new[] { p.X, p.Y, p.Z }.All(v => v == 0 || v == 1 || v == 2)));
             Assert.Equal(mins.Count, mins.Distinct().Count());
+        }
+
+        [Fact]
+        public void VoxelizeGeometrySizeZeroIsAnErrorWithNoVoxels()
+        {
+            var c = new GhcVoxelizeGeometry().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), 0.0);
+            Assert.Equal(new[] { "The voxel size must not be zero" }, c.RuntimeMessages(GH_RuntimeMessageLevel.Error));
+            Assert.Empty(c.Outputs[0].Data);
         }
 
         [Fact]
