@@ -70,20 +70,20 @@ namespace Yellow.Deform
 
             // Each pair has a zero Z component, so XYplaneBottom and XYplaneTop are horizontal
             // through BottomZ and TopZ.
-            Vector3d pointToXZBottom = BottomZ - new Point3d(1, 0, BottomZ.Z);
-            Vector3d pointToYZBottom = BottomZ - new Point3d(0, 1, BottomZ.Z);
-            Vector3d pointToXZTop = TopZ - new Point3d(1, 0, TopZ.Z);
-            Vector3d pointToYZTop = TopZ - new Point3d(0, 1, TopZ.Z);
+            Vector3d pointToXZBottom = Vector3d.XAxis;
+            Vector3d pointToYZBottom = Vector3d.YAxis;
+            Vector3d pointToXZTop = Vector3d.XAxis;
+            Vector3d pointToYZTop = Vector3d.YAxis;
             // These pairs have a zero X component, which gives constant-X planes. The pairs below
             // have a zero Y component, which gives constant-Y planes.
-            Vector3d pointToXZBottomX = BottomX - new Point3d(BottomX.X, 1, 0);
-            Vector3d pointToYZBottomX = BottomX - new Point3d(BottomX.X, 0, 1);
-            Vector3d pointToXZTopX = TopX - new Point3d(TopX.X, 1, 0);
-            Vector3d pointToYZTopX = TopX - new Point3d(TopX.X, 0, 1);
-            Vector3d pointToXZBottomY = BottomY - new Point3d(1, BottomY.Y, 0);
-            Vector3d pointToYZBottomY = BottomY - new Point3d(0, BottomY.Y, 1);
-            Vector3d pointToXZTopY = TopY - new Point3d(1, TopY.Y, 0);
-            Vector3d pointToYZTopY = TopY - new Point3d(0, TopY.Y, 1);
+            Vector3d pointToXZBottomX = Vector3d.YAxis;
+            Vector3d pointToYZBottomX = Vector3d.ZAxis;
+            Vector3d pointToXZTopX = Vector3d.YAxis;
+            Vector3d pointToYZTopX = Vector3d.ZAxis;
+            Vector3d pointToXZBottomY = Vector3d.XAxis;
+            Vector3d pointToYZBottomY = Vector3d.ZAxis;
+            Vector3d pointToXZTopY = Vector3d.XAxis;
+            Vector3d pointToYZTopY = Vector3d.ZAxis;
 
             Plane XYplaneBottom = new Plane(BottomZ, pointToXZBottom, pointToYZBottom);
             Plane XYplaneTop = new Plane(TopZ, pointToXZTop, pointToYZTop);

@@ -53,17 +53,17 @@ namespace Yellow.Deformers
             Point3d TopX = pointGetter.TopX();
             Point3d BottomY = pointGetter.BottomY();
             Point3d TopY = pointGetter.TopY();
-            // Both vectors have a zero Z component, so this plane is horizontal through BottomZ.
-            // Its distance drives the X shift.
-            Vector3d pointToXZBottom = BottomZ - new Point3d(1, 0, BottomZ.Z);
-            Vector3d pointToYZBottom = BottomZ - new Point3d(0, 1, BottomZ.Z);
-            // These vectors have a zero X component, so this plane has constant X through BottomX
-            // and drives the Y shift. The BottomY pair below has a zero Y component, so it gives a
-            // constant-Y plane that drives the Z shift.
-            Vector3d pointToXZBottomX = BottomX - new Point3d(BottomX.X, 1, 0);
-            Vector3d pointToYZBottomX = BottomX - new Point3d(BottomX.X, 0, 1);
-            Vector3d pointToXZBottomY = BottomY - new Point3d(1, BottomY.Y, 0);
-            Vector3d pointToYZBottomY = BottomY - new Point3d(0, BottomY.Y, 1);
+            // The world X and Y axes span a horizontal plane through BottomZ, with normal +Z
+            // wherever the mesh lies. Its distance drives the X shift.
+            Vector3d pointToXZBottom = Vector3d.XAxis;
+            Vector3d pointToYZBottom = Vector3d.YAxis;
+            // The Y and Z axes give a constant-X plane through BottomX (normal +X) that drives the
+            // Y shift. The X and Z axes below give a constant-Y plane through BottomY (normal -Y)
+            // that drives the Z shift.
+            Vector3d pointToXZBottomX = Vector3d.YAxis;
+            Vector3d pointToYZBottomX = Vector3d.ZAxis;
+            Vector3d pointToXZBottomY = Vector3d.XAxis;
+            Vector3d pointToYZBottomY = Vector3d.ZAxis;
             Mesh skewedMesh = new Mesh();
 
             foreach (Point3f points in mesh.Vertices)

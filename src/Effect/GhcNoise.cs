@@ -68,10 +68,12 @@ namespace Yellow.Effect
 
 
             List<Vector3d> N = new List<Vector3d>();
-            // Plankton vertex indices are used to index M.Normals here and M's faces below. This
-            // relies on the conversion keeping M's vertex count and order.
+            // M's own vertices, normals and faces are read here and below, so they share M's
+            // numbering whatever numbering the conversion gives P. Missing normals are computed.
             PlanktonMesh P = M.ToPlanktonMesh();
-            for (int i = 0; i < P.Vertices.Count; i++)
+            if (M.Normals.Count != M.Vertices.Count)
+                M.Normals.ComputeNormals();
+            for (int i = 0; i < M.Vertices.Count; i++)
             {
                 Vector3f n = M.Normals[i];
                 Vector3d NN = new Vector3d(n.X, n.Y, n.Z);
@@ -84,9 +86,9 @@ namespace Yellow.Effect
             Random R = new Random();
             Box B = new Box(M.GetBoundingBox(true));
 
-            double[] deformation = new double[P.Vertices.Count];
+            double[] deformation = new double[M.Vertices.Count];
 
-            for (int i = 0; i < P.Vertices.Count; i++)
+            for (int i = 0; i < M.Vertices.Count; i++)
             {
                 // Next's upper bound is exclusive, so each factor is only -1 or 0. Every vertex
                 // either stays put or moves against its normal.
@@ -94,9 +96,9 @@ namespace Yellow.Effect
             }
 
             Mesh newMesh = new Mesh();
-            for (int i = 0; i < P.Vertices.Count; i++)
+            for (int i = 0; i < M.Vertices.Count; i++)
             {
-                Point3d p = P.Vertices[i].ToPoint3d();
+                Point3d p = M.Vertices[i];
 
                 // Each axis is normal component × factor × that axis input. For example, normal
                 // (0.6, 0, 0.8), X = 1, Z = 5 and factor -1 move the vertex by (-0.6, 0, -4).

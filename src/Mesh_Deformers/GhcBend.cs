@@ -56,10 +56,10 @@ namespace Yellow.Mesh_Deformers
             Point3d miny = getter.BottomY();
             Point3d maxy = getter.TopY();
 			
-			Vector3d vz = p - new Point3d(1, 0, p.Z);
-            Vector3d vx = p - new Point3d(0, 1, p.Z);
-            Vector3d vy = p - new Point3d(1, p.Y, 0);
-            Vector3d vz2 = p - new Point3d(0, p.Y, 1);
+			Vector3d vz = Vector3d.XAxis;
+            Vector3d vx = Vector3d.YAxis;
+            Vector3d vy = Vector3d.XAxis;
+            Vector3d vz2 = Vector3d.ZAxis;
 
             Plane pXZ = new Plane(p, vz, vx);
             Plane pZY = new Plane(p, vy, vz2);

@@ -50,24 +50,26 @@ namespace Yellow.Mesh_Deformers
             List<Vector3d> NV = new List<Vector3d>();
             
 
-            // Index i is shared across both meshes. This assumes the Plankton mesh keeps the Rhino
-            // vertex count and order, and that me.Normals has one normal per vertex.
-            for (int i = 0; i < pMesh.Vertices.Count; i++)
+            // me's own vertices, normals and faces are read here and below, so they share me's
+            // numbering whatever numbering the conversion gives pMesh. Missing normals are computed.
+            if (me.Normals.Count != me.Vertices.Count)
+                me.Normals.ComputeNormals();
+            for (int i = 0; i < me.Vertices.Count; i++)
             {
                 Vector3d n2 = me.Normals[i];
                 NV.Add(n2);
             }
 
             Mesh mesh = new Mesh();
-            for (int i = 0; i < pMesh.Vertices.Count; i++)
+            for (int i = 0; i < me.Vertices.Count; i++)
             {
-                Point3d t = RhinoSupport.ToPoint3d(pMesh.Vertices[i]);
+                Point3d t = me.Vertices[i];
                 // Example: a normal of (0.6, 0, 0.8) with X = 2 and Z = 1 moves the vertex by
                 // (1.2, 0, 0.8). Zero inputs leave it in place.
                 t.Transform(Transform.Translation(NV[i].X * x, NV[i].Y * y, NV[i].Z * n));
                 mesh.Vertices.Add(t);
             }
-            // Faces are copied by index, which holds because vertex order was kept.
+            // Faces are copied by index, which holds because me's vertex order was kept.
             foreach (var item in me.Faces)
             {
                 mesh.Faces.AddFace(item);

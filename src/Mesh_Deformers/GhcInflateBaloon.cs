@@ -48,8 +48,11 @@ namespace Yellow.Mesh_Deformers
 
             List<Vector3d> NV = new List<Vector3d>();
 
-            // Relies on the Plankton vertex count and order matching me.Vertices and me.Normals.
-            for (int i = 0; i < pMesh.Vertices.Count; i++)
+            // me's own vertices, normals and faces are read here and below, so they share me's
+            // numbering whatever numbering the conversion gives pMesh. Missing normals are computed.
+            if (me.Normals.Count != me.Vertices.Count)
+                me.Normals.ComputeNormals();
+            for (int i = 0; i < me.Vertices.Count; i++)
             {
                 Vector3f n2 = me.Normals[i];
                 Vector3d n3 = new Vector3d(n2.X, n2.Y, n2.Z);
@@ -58,19 +61,19 @@ namespace Yellow.Mesh_Deformers
 
             List<Vector3d> CV = new List<Vector3d>();
 
-            for (int i = 0; i < pMesh.Vertices.Count; i++)
+            for (int i = 0; i < me.Vertices.Count; i++)
             {
                 // This is the radial direction from the centroid at unit length, so each blended
                 // direction has a length of at most 2.
-                Vector3d n2 = RhinoSupport.ToPoint3d(pMesh.Vertices[i]) - cen;
+                Vector3d n2 = me.Vertices[i] - cen;
                 n2.Unitize();
                 CV.Add(n2);
             }
             Vector3d nx = new Vector3d(NV[0].X, 0, 0);
             Mesh mesh = new Mesh();
-            for (int i = 0; i < pMesh.Vertices.Count; i++)
+            for (int i = 0; i < me.Vertices.Count; i++)
             {
-                Point3d t = RhinoSupport.ToPoint3d(pMesh.Vertices[i]);
+                Point3d t = me.Vertices[i];
                 // Example: a normal of (0, 0, 1) and a radial direction of (0, 0.6, 0.8) with Z =
                 // 1 give a Z shift of 1.8. The Y part still moves only if Y is nonzero.
                 t.Transform(Transform.Translation((NV[i].X + CV[i].X) * x, (NV[i].Y + CV[i].Y) * y, (NV[i].Z + CV[i].Z) * n));

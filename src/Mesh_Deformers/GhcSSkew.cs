@@ -78,25 +78,25 @@ namespace Yellow.Mesh_Deformers
             var minPointY = pointGetter.BottomY();
             var maxPointY = pointGetter.TopY();
 
-            // The min and max bounding planes for each axis are built from point differences, the
-            // same way as in the squeeze.
-            var basePlaneZMinXDir = minPointZ - new Point3d(1, 0, minPointZ.Z);
-            var basePlaneZMinYDir = minPointZ - new Point3d(0, 1, minPointZ.Z);
+            // The min and max bounding planes for each axis are spanned by world axes, the same
+            // way as in the squeeze.
+            var basePlaneZMinXDir = Vector3d.XAxis;
+            var basePlaneZMinYDir = Vector3d.YAxis;
 
-            var basePlaneXMinYDir = minPointX - new Point3d(minPointX.X, 1, 0);
-            var basePlaneXMinZDir = minPointX - new Point3d(minPointX.X, 0, 1);
+            var basePlaneXMinYDir = Vector3d.YAxis;
+            var basePlaneXMinZDir = Vector3d.ZAxis;
 
-            var basePlaneYMinXDir = minPointY - new Point3d(1, minPointY.Y, 0);
-            var basePlaneYMinZDir = minPointY - new Point3d(0, minPointY.Y, 1);
+            var basePlaneYMinXDir = Vector3d.XAxis;
+            var basePlaneYMinZDir = Vector3d.ZAxis;
 
-            var basePlaneZMaxXDir = maxPointZ - new Point3d(1, 0, maxPointZ.Z);
-            var basePlaneZMaxYDir = maxPointZ - new Point3d(0, 1, maxPointZ.Z);
+            var basePlaneZMaxXDir = Vector3d.XAxis;
+            var basePlaneZMaxYDir = Vector3d.YAxis;
 
-            var basePlaneXMaxYDir = maxPointX - new Point3d(maxPointX.X, 1, 0);
-            var basePlaneXMaxZDir = maxPointX - new Point3d(maxPointX.X, 0, 1);
+            var basePlaneXMaxYDir = Vector3d.YAxis;
+            var basePlaneXMaxZDir = Vector3d.ZAxis;
 
-            var basePlaneYMaxXDir = maxPointY - new Point3d(1, maxPointY.Y, 0);
-            var basePlaneYMaxZDir = maxPointY - new Point3d(0, maxPointY.Y, 1);
+            var basePlaneYMaxXDir = Vector3d.XAxis;
+            var basePlaneYMaxZDir = Vector3d.ZAxis;
 
             Mesh nMesh = new Mesh();
             // Source vertex order is kept so the copied faces stay valid.

@@ -49,7 +49,7 @@ namespace Yellow.Mesh_Deformers
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             Mesh mesh = null;
-            DA.GetData(0, ref mesh);
+            if (!DA.GetData(0, ref mesh)) return;
 
             double z = 0.0;
             DA.GetData(3, ref z);
@@ -83,14 +83,14 @@ namespace Yellow.Mesh_Deformers
                 var maxPointY = pointGetter.TopY();
 
                 var crvLineZ = NurbsCurve.CreateFromLine(new Line(minPointZ, maxPointZ));
-                crvLineZ.Reparameterize(1.0);
+                crvLineZ?.Reparameterize(1.0);
                 var crvLineX = NurbsCurve.CreateFromLine(new Line(minPointX, maxPointX));
-                crvLineX.Reparameterize(1.0);
+                crvLineX?.Reparameterize(1.0);
                 var crvLineY = NurbsCurve.CreateFromLine(new Line(minPointY, maxPointY));
-                crvLineY.Reparameterize(1.0);
+                crvLineY?.Reparameterize(1.0);
 
                 // Each length is the extent along its own axis. A mesh that is flat along an axis
-                // gives zero here, which makes that axis's fraction below divide by zero.
+                // gives zero here and no axis line above, so that axis is left as it is below.
                 var lenZ = Math.Abs(maxPointZ.Z - minPointZ.Z);
                 var lenX = Math.Abs(maxPointX.X - minPointX.X);
                 var lenY = Math.Abs(maxPointY.Y - minPointY.Y);
@@ -103,15 +103,16 @@ namespace Yellow.Mesh_Deformers
 
                     // With a factor of 0 the scale is always 1, so the vertex is unchanged even
                     // though the closest point is still evaluated.
-                    if (z == 0)// represents scale factor of value equals to 0;
+                    if (z == 0 && lenZ > 0)// represents scale factor of value equals to 0;
                     {
                         crvLineZ.ClosestPoint(nVertex, out tZ);
                         var zcrvx = minPointZ.DistanceTo(crvLineZ.PointAt(tZ)) / lenZ * 0 + 1;
-                        // Plane(origin, xPoint, yPoint) scales in that plane's own X and Y
-                        // directions and leaves its normal direction at 1.
-                        nVertex.Transform(Transform.Scale(new Plane(center, maxPointX, maxPointY), zcrvx, zcrvx, 1));
+                        // The plane through the centre along the world X and Y axes scales in
+                        // those directions and leaves its normal direction at 1, also for a mesh
+                        // that is flat along one of them.
+                        nVertex.Transform(Transform.Scale(new Plane(center, Vector3d.XAxis, Vector3d.YAxis), zcrvx, zcrvx, 1));
                     }
-                    if (z > 0)// represents scale factor of value greater than 0;
+                    if (z > 0 && lenZ > 0)// represents scale factor of value greater than 0;
                     {
                         crvLineZ.ClosestPoint(nVertex, out tZ);
                         // The fraction f is the distance from the bottom to the vertex's closest
@@ -120,60 +121,61 @@ namespace Yellow.Mesh_Deformers
                         // bottom by about 0.6. The tiny extra keeps the factor above zero when z
                         // is 1.
                         var zcrvx = minPointZ.DistanceTo(crvLineZ.PointAt(tZ)) / lenZ * (1 - (1.00000000001 - z)) + (1.00000000001 - z);
-                        nVertex.Transform(Transform.Scale(new Plane(center, maxPointX, maxPointY), zcrvx, zcrvx, 1));
+                        nVertex.Transform(Transform.Scale(new Plane(center, Vector3d.XAxis, Vector3d.YAxis), zcrvx, zcrvx, 1));
                     }
 
-                    if (z < 0)// represents scale factor of value less than 0;
+                    if (z < 0 && lenZ > 0)// represents scale factor of value less than 0;
                     {
                         crvLineZ.ClosestPoint(nVertex, out tZ);
-                        // Negative values measure from the top, so the top scales by |z| and the
-                        // bottom by 1. Example: z = -0.4 scales the top by 0.4.
-                        var zcrvx = maxPointZ.DistanceTo(crvLineZ.PointAt(tZ)) / lenZ * (1 - Math.Abs(z)) + Math.Abs(z);
-                        nVertex.Transform(Transform.Scale(new Plane(center, maxPointX, maxPointY), zcrvx, zcrvx, 1));
+                        // Negative values mirror the positive ones from the top, so the top scales
+                        // by about 1 - |z| and the bottom by 1. Example: z = -0.4 scales the top by
+                        // about 0.6.
+                        var zcrvx = maxPointZ.DistanceTo(crvLineZ.PointAt(tZ)) / lenZ * (1 - (1.00000000001 - Math.Abs(z))) + (1.00000000001 - Math.Abs(z));
+                        nVertex.Transform(Transform.Scale(new Plane(center, Vector3d.XAxis, Vector3d.YAxis), zcrvx, zcrvx, 1));
                     }
 
 
                     // X is processed after Z and projects the already scaled vertex onto the X
                     // axis line, so the axis order affects the result.
-                    if (x == 0)// represents scale factor of value equals to 0;
+                    if (x == 0 && lenX > 0)// represents scale factor of value equals to 0;
                     {
                         crvLineX.ClosestPoint(nVertex, out tX);
                         var xcrvy = minPointX.DistanceTo(crvLineX.PointAt(tX)) / lenX * 0 + 1;
-                        nVertex.Transform(Transform.Scale(new Plane(center, maxPointZ, maxPointY), xcrvy, xcrvy, 1));
+                        nVertex.Transform(Transform.Scale(new Plane(center, Vector3d.ZAxis, Vector3d.YAxis), xcrvy, xcrvy, 1));
                     }
-                    if (x > 0)// represents scale factor of value greater than 0;
+                    if (x > 0 && lenX > 0)// represents scale factor of value greater than 0;
                     {
                         crvLineX.ClosestPoint(nVertex, out tX);
                         var xcrvy = minPointX.DistanceTo(crvLineX.PointAt(tX)) / lenX * (1 - (1.00000000001 - x)) + (1.00000000001 - x);
-                        nVertex.Transform(Transform.Scale(new Plane(center, maxPointZ, maxPointY), xcrvy, xcrvy, 1));
+                        nVertex.Transform(Transform.Scale(new Plane(center, Vector3d.ZAxis, Vector3d.YAxis), xcrvy, xcrvy, 1));
                     }
 
-                    if (x < 0)// represents scale factor of value less than 0;
+                    if (x < 0 && lenX > 0)// represents scale factor of value less than 0;
                     {
                         crvLineX.ClosestPoint(nVertex, out tX);
-                        var xcrvy = maxPointX.DistanceTo(crvLineX.PointAt(tX)) / lenX * (1 - Math.Abs(x)) + Math.Abs(x);
-                        nVertex.Transform(Transform.Scale(new Plane(center, maxPointZ, maxPointY), xcrvy, xcrvy, 1));
+                        var xcrvy = maxPointX.DistanceTo(crvLineX.PointAt(tX)) / lenX * (1 - (1.00000000001 - Math.Abs(x))) + (1.00000000001 - Math.Abs(x));
+                        nVertex.Transform(Transform.Scale(new Plane(center, Vector3d.ZAxis, Vector3d.YAxis), xcrvy, xcrvy, 1));
                     }
 
                     // Y is processed last, using the position already scaled by Z and X.
-                    if (y == 0)// represents scale factor of value equals to 0;
+                    if (y == 0 && lenY > 0)// represents scale factor of value equals to 0;
                     {
                         crvLineY.ClosestPoint(nVertex, out tY);
                         var ycrvz = minPointY.DistanceTo(crvLineY.PointAt(tY)) / lenY * 0 + 1;
-                        nVertex.Transform(Transform.Scale(new Plane(center, maxPointZ, maxPointX), ycrvz, ycrvz, 1));
+                        nVertex.Transform(Transform.Scale(new Plane(center, Vector3d.ZAxis, Vector3d.XAxis), ycrvz, ycrvz, 1));
                     }
-                    if (y > 0)// represents scale factor of value greater than 0;
+                    if (y > 0 && lenY > 0)// represents scale factor of value greater than 0;
                     {
                         crvLineY.ClosestPoint(nVertex, out tY);
                         var ycrvz = minPointY.DistanceTo(crvLineY.PointAt(tY)) / lenY * (1 - (1.00000000001 - y)) + (1.00000000001 - y);
-                        nVertex.Transform(Transform.Scale(new Plane(center, maxPointZ, maxPointX), ycrvz, ycrvz, 1));
+                        nVertex.Transform(Transform.Scale(new Plane(center, Vector3d.ZAxis, Vector3d.XAxis), ycrvz, ycrvz, 1));
                     }
 
-                    if (y < 0)// represents scale factor of value less than 0;
+                    if (y < 0 && lenY > 0)// represents scale factor of value less than 0;
                     {
                         crvLineY.ClosestPoint(nVertex, out tY);
-                        var ycrvz = maxPointY.DistanceTo(crvLineY.PointAt(tY)) / lenY * (1 - Math.Abs(y)) + Math.Abs(y);
-                        nVertex.Transform(Transform.Scale(new Plane(center, maxPointZ, maxPointX), ycrvz, ycrvz, 1));
+                        var ycrvz = maxPointY.DistanceTo(crvLineY.PointAt(tY)) / lenY * (1 - (1.00000000001 - Math.Abs(y))) + (1.00000000001 - Math.Abs(y));
+                        nVertex.Transform(Transform.Scale(new Plane(center, Vector3d.ZAxis, Vector3d.XAxis), ycrvz, ycrvz, 1));
                     }
                     // Vertices keep the source order, so the copied face indices remain valid.
                     nMesh.Vertices.Add(nVertex);

@@ -62,11 +62,29 @@ namespace Yellow.Tests
         [Fact]
         public void SingleSideSkewShearsByPercentOfTheDistanceFromTheBottomPlanes()
         {
-            // Box 0..2: X by -z x, then Y by -x' y, then Z by y' z (x, y, z in percent).
+            // Box 0..2: X by z x, then Y by x' y, then Z by -y' z (x, y, z in percent).
             var p = Pts(new GhcSingleSideSkew().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), 50.0, 25.0, 100.0));
             At(p[0], 0, 0, 0);
-            At(p[4], -1, 0.25, 2.25);
-            At(p[6], 1, 1.75, 3.75);
+            At(p[4], 1, 0.25, 1.75);
+            At(p[6], 3, 2.75, -0.75);
+        }
+
+        [Fact]
+        public void PlaneDeformersGiveTheSameShapeWhereverTheMeshLies()
+        {
+            // Moved by (0.5, 0.5, 0.5), the octahedron's bottom points have coordinate sums of 1,
+            // where planes spanned from point differences would fold flat.
+            var move = Transform.Translation(0.5, 0.5, 0.5);
+            var moved = Octahedron();
+            moved.Transform(move);
+            foreach (GH_Component c in new GH_Component[] { new GhcSingleSideSkew(), new GhcBend(), new GhcSqueeze(), new GhcSSkew(), new GhcNewFlatten() })
+            {
+                var values = c is GhcBend ? new object[] { 0.5, 0.5, 0.5 } : new object[] { 50.0, 25.0, 100.0 };
+                var expected = Pts(c.Run(new object[] { Octahedron() }.Concat(values).ToArray()));
+                var p = Pts(c.Run(new object[] { moved }.Concat(values).ToArray()));
+                for (int i = 0; i < p.Count; i++)
+                    At(p[i], expected[i].X + 0.5, expected[i].Y + 0.5, expected[i].Z + 0.5);
+            }
         }
 
         [Fact]
@@ -88,10 +106,10 @@ namespace Yellow.Tests
         [Fact]
         public void BendTurnsTheTwoSidesOfEachPlaneOppositeWays()
         {
-            // Box 0..4 x 0..2 x 0..2 about (2, 1, 1): vertex 0 turns +Y, -X, +Z; vertex 6 turns -Y, -X, +Z.
+            // Box 0..4 x 0..2 x 0..2 about (2, 1, 1): vertex 0 turns -Y, -X, +Z; vertex 6 turns +Y, -X, +Z.
             var p = Pts(new GhcBend().Run(TestMeshes.Box(0, 0, 0, 4, 2, 2), H, H, H));
-            At(p[0], 0, 0, 2);
-            At(p[6], 0, 0, 0);
+            At(p[0], 4, 2, 2);
+            At(p[6], 4, 2, 0);
         }
 
         [Fact]
@@ -224,6 +242,16 @@ namespace Yellow.Tests
             At(g.TopX(), 3, 1, 1);
             At(g.BottomY(), 1, -2, 1);
             At(g.TopY(), 1, 5, 1);
+        }
+
+        [Fact]
+        public void TaperLeavesAFlatAxisAsItIsAndScalesTheTopByOneMinusANegativeFactor()
+        {
+            Assert.Equal(TestMeshes.Grid(2).Points(), Pts(new GhcTaper().Run(TestMeshes.Grid(2))));
+            // Z -40 on box 0..2: the top is scaled by 0.6 about (1, 1), the bottom kept.
+            var p = Pts(new GhcTaper().Run(TestMeshes.Box(0, 0, 0, 2, 2, 2), 0.0, 0.0, -40.0));
+            At(p[6], 1.6, 1.6, 2);
+            At(p[0], 0, 0, 0);
         }
 
         [Fact]
