@@ -92,8 +92,8 @@ namespace Yellow.Tests
             At(z.PointAtEnd, 5 / 9.0, 10 / 9.0, 3);
         }
 
-        [Fact]
-        public void ManifoldRemovesTheFacesOnAnEdgeOfThreeFaces()
+        // Three triangles on the edge 0-1 and a fourth on the edge 1-2.
+        static Mesh ThreeFacesOnAnEdge()
         {
             var m = new Mesh();
             for (int i = 0; i < 6; i++)
@@ -102,26 +102,28 @@ namespace Yellow.Tests
             m.Faces.AddFace(0, 1, 3);
             m.Faces.AddFace(1, 0, 4);
             m.Faces.AddFace(2, 1, 5);
-            var r = new GhcManifold().Run(m).Out<Mesh>(0).Single();
+            return m;
+        }
+
+        [Fact]
+        public void ManifoldRemovesTheFacesOnAnEdgeOfThreeFaces()
+        {
+            var r = new GhcManifold().Run(ThreeFacesOnAnEdge()).Out<Mesh>(0).Single();
             Assert.Equal(new[] { new MeshFace(2, 1, 5) }, r.Faces);
         }
 
         [Fact]
         public void MeshComponentsLeaveTheirInputMeshAsItWas()
         {
-            var manifold = new Mesh();
-            for (int i = 0; i < 6; i++)
-                manifold.Vertices.Add(i, i * i, 0);
-            manifold.Faces.AddFace(0, 1, 2);
-            manifold.Faces.AddFace(0, 1, 3);
-            manifold.Faces.AddFace(1, 0, 4);
+            var lifted = TestMeshes.Grid(2);
+            lifted.Vertices[4] = new Point3f(1, 1, 1);
             var repeated = TestMeshes.Box(0, 0, 0, 1, 1, 1);
             repeated.Faces.AddFace(3, 2, 1, 0);
             var runs = new (GH_Component, Mesh, object)[]
             {
                 (new GhcButterflySubdivision(), TestMeshes.Box(0, 0, 0, 1, 1, 1), 1), (new GhcLoopSubdivision(), TestMeshes.Box(0, 0, 0, 1, 1, 1), 1),
-                (new GhcSmooth(), TestMeshes.Grid(2), 1), (new GhcMeshFillHoles(), TestMeshes.OpenBox(0, 0, 0, 1, 1, 1), null),
-                (new GhcMeshCullDuplicateFaces(), repeated, null), (new GhcManifold(), manifold, null),
+                (new GhcSmooth(), lifted, 1), (new GhcMeshFillHoles(), TestMeshes.OpenBox(0, 0, 0, 1, 1, 1), null),
+                (new GhcMeshCullDuplicateFaces(), repeated, null), (new GhcManifold(), ThreeFacesOnAnEdge(), null),
                 (new Yellow.Voxel.GhcVoxelizeGeometry(), TestMeshes.Box(0, 0, 0, 2, 2, 2), 1.0),
             };
             foreach (var (c, m, value) in runs)
